@@ -1,0 +1,7 @@
+namespace DriveSupport
+{
+    /// <summary>
+    /// Carries no arguments, so handlers must re-read the whole drive list.
+    /// </summary>
+    public delegate void DriveListChangedHandler();
+}

@@ -1,0 +1,7 @@
+namespace DriveSupport
+{
+    /// <summary>
+    /// errorStatus carries the new simulation error flag directly.
+    /// </summary>
+    public delegate void SimulationErrorChangedEventHandler(bool errorStatus);
+}
