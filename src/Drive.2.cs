@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DriveSupport.ddfFile;
-using DriveComms;
+using static DriveSupport.DriveComms;
 
 
 namespace DriveSupport
@@ -1254,7 +1253,7 @@ namespace DriveSupport
         /// <returns>Whether the read was successful</returns>
         public bool ReadParameterListFromOptistick(targetDevice device, int address,
                                                    IProgressFeedback feedback,
-                                                   DriveComms.DriveComms comms)
+                                                   DriveComms comms)
         {
             bool ok = true;
             try
@@ -1658,7 +1657,7 @@ namespace DriveSupport
         {
             bool ok = true;
             this.driveSupport.SetOpeningCommPortMessage(feedback);
-            DriveComms.DriveComms dc = this.driveSupport.GetNewCommsObject(this.DriveCommsProtocol);
+            DriveComms dc = this.driveSupport.GetNewCommsObject(this.DriveCommsProtocol);
             if (dc.CommsError)
             {
                 return false;

@@ -38,7 +38,7 @@ namespace DriveSupport
 			{
 				// For this drive type, a copy is refused outright if either drive has firmware 3.2
 				// or older. Nothing is read or written before the method returns null.
-				if (sourceDrive.Definition.driveTypeCode == 0x1200)
+				if (sourceDrive.DriveTypeCode == 0x1200)
 				{
 					if (targetDrive.DriveFirmwareVersion <= 3.2m || sourceDrive.DriveFirmwareVersion <= 3.2m)
 					{
@@ -649,7 +649,7 @@ namespace DriveSupport
 				ret = d.ReadInfoMessage(targetDevice, driveAddress, out infoMessage, doDummyRead);
 
 				// Compare the drive code reported by the drive with the one in our drive definition
-				if (ret != DriveComms.commResult.RESULT_OK)
+				if (ret != DriveComms.commResult.SUCCESS)
 				{
 					Notification.ShowMessage("DriveCannotGetDriveInfoMsgBox");
 					return false;
@@ -678,7 +678,7 @@ namespace DriveSupport
 				int currentPosition;
 				// The status is read only to confirm the drive answers. Its values are not used.
 				ret = d.GetDriveStatus(targetDevice, driveAddress, out driveStatus, out currentPosition, doDummyRead);
-				if (ret != DriveComms.commResult.RESULT_OK)
+				if (ret != DriveComms.commResult.SUCCESS)
 				{
 					Notification.ShowMessage("DriveCannotGetDriveStatusMsgBox");
 					return false;
@@ -686,7 +686,7 @@ namespace DriveSupport
 
 				// ok seems to be talking to the right drive, send the new parameter value
 				ret = d.WriteSingleParam(targetDevice, driveAddress, g.GroupNumber, p.ParamNum, subParam, 0, (ushort)value, doDummyRead);
-				if (ret != DriveComms.commResult.RESULT_OK)
+				if (ret != DriveComms.commResult.SUCCESS)
 				{
 					if (!g.ShowGroupNumberInParameter())
 						Notification.ShowMessage("DriveCannotWriteParamPMsgBox", g.GroupNumber, p.ParamNum);

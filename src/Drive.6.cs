@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 
-using DriveSupport.scope_new;
-using DriveSupport.scope;
 
 namespace DriveSupport
 {

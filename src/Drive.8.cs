@@ -4,12 +4,9 @@ namespace DriveSupport
 	using System;
 	using System.Web.Services.Protocols;
 	/* 2.2 End */
-	using System;
 	using System.Windows.Forms;
 
 
-	using IRIS;
-	using IRIS_Wizard;
 
 	public partial class Drive
 	{

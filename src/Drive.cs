@@ -4,7 +4,6 @@ using System.Threading;
 using System.IO;
 using System.Windows.Forms;
 using System.Globalization;
-using Optidrive.E3.CommsDriver;
 
 namespace DriveSupport
 {
@@ -203,60 +202,58 @@ namespace DriveSupport
 		// Event:	DriveNameChanged - fires when the drive or network name has changed, either
 		//			as a user request or through scanning. The code is listening on this event in order
 		//			for the xml meta data to be updated if the drive's name has changed.
-		public delegate void DriveNameChangeHandler();
-        public event DriveNameChangeHandler DriveNameChanged;
+        private DriveNameChangeHandler m;
+        public event DriveNameChangeHandler DriveNameChanged { add { m += value; } remove { m -= value; } }
 
 
 		// Event:	AddressChanged - fires when the drive's address has changed, either
 		//			as a user request or through a change in e.g. the DIP switches.
 		// Notifier: Drive.Address
-		public delegate void AddressChangeHandler(Drive drive);
-        public event AddressChangeHandler AddressChanged;
+        private AddressChangeHandler n;
+        public event AddressChangeHandler AddressChanged { add { n += value; } remove { n -= value; } }
 
 
 		// Event:	Ex24VModeChanged - fires when the drive goes into EX24V mode or changes back
 		//			from EX24V mode. Usign External Polarity devices when the drive is NOT in EX24V mode
 		//			will cause a wiring incompatibility => use this event to get a warning -
 		//			must be displayed in another way?
-		public delegate void Ex24VModeChangeHandler();
-        public event Ex24VModeChangeHandler Ex24VModeChanged;
+        private Ex24VModeChangeHandler q;
+        public event Ex24VModeChangeHandler Ex24VModeChanged { add { q += value; } remove { q -= value; } }
 
 
 		// Event:	DriveCommsLossChanged - fires when connection with the drive is lost/back
-		public delegate void DriveCommsLossHandler(bool connectionState);
-        public event DriveCommsLossHandler DriveCommsLossChanged;
+        private DriveCommsLossHandler r;
+        public event DriveCommsLossHandler DriveCommsLossChanged { add { r += value; } remove { r -= value; } }
 
 		//speed unit changes
-		public delegate void SpeedUnitChangeHandler(int unit);
         public event SpeedUnitChangeHandler SpeedUnitChanged;
 
 		//error message changes
-		public delegate void ErrorMsgChangeHandler();
-        public event ErrorMsgChangeHandler ErrorMsgChanged;
+        private ErrorMsgChangeHandler u;
+        public event ErrorMsgChangeHandler ErrorMsgChanged { add { u += value; } remove { u -= value; } }
 
 		//trigger data is available;
-		public delegate void TriggerDataReadyChangedHandler(bool driveHasData);
-        public event TriggerDataReadyChangedHandler TriggerDataValidChanged;
+        private TriggerDataReadyChangedHandler v;
+        public event TriggerDataReadyChangedHandler TriggerDataValidChanged { add { v += value; } remove { v -= value; } }
 
 		// Event:	ConnectionStateChanged - fires when connection with drive changed
 		//			in the driveSelection, then used to update the connection state in driveModel
-		public delegate void ConnectionStateChangedEventHandler(bool state);
-        public event ConnectionStateChangedEventHandler ConnectionStateChanged;
+        private ConnectionStateChangedEventHandler w;
+        public event ConnectionStateChangedEventHandler ConnectionStateChanged { add { w += value; } remove { w -= value; } }
 
 		// Event:	OnlineStateChanged - fires when go online/offline in the driveSelection
 		//			then used to update the UI
-		public delegate void OnlineStateChangedEventHandler(bool state);
-        public event OnlineStateChangedEventHandler OnlineStateChanged;
+        private OnlineStateChangedEventHandler z;
+        public event OnlineStateChangedEventHandler OnlineStateChanged { add { z += value; } remove { z -= value; } }
 
 		//Event: ParameterSetUpdated - fires when any parameter value is updated
-		public delegate void ParameterSetUpdatedHandler(int groupIndex, int paramIndex, int value);
-        public event ParameterSetUpdatedHandler ParameterSetDataChanged;
+        private ParameterSetUpdatedHandler aa;
+        public event ParameterSetUpdatedHandler ParameterSetDataChanged { add { aa += value; } remove { aa -= value; } }
 
 		//Event: VisibilityParamChanged - fires when data read complete and the data plays an important role for updating other groups
-		public delegate void VisibilityParamChangeHandler(int groupIndex);
-        public event VisibilityParamChangeHandler GroupVisibilityChanged;
+        private VisibilityParamChangeHandler ab;
+        public event VisibilityParamChangeHandler GroupVisibilityChanged { add { ab += value; } remove { ab -= value; } }
 
-		public delegate void ReadUserParameterStateChangedEventHandler(Drive sender, bool state);
         public event ReadUserParameterStateChangedEventHandler UserParamStateChanged;
 
 		#endregion
@@ -812,9 +809,9 @@ namespace DriveSupport
 					{
 						address = value;
 						addressParam.SetInternalValue(0, value);
-						if (null != AddressChanged)
+						if (null != n)
                         {
-							AddressChanged(this);
+							n(this);
                         }
 					}
 				}
@@ -920,7 +917,6 @@ namespace DriveSupport
 
 		#region	PLC
 
-		public delegate void PlcStateChangeHandler();
         public event PlcStateChangeHandler ParamListFromDriveChanged;
 
 		private bool allowPropagationOfChanges = false;
@@ -948,11 +944,11 @@ namespace DriveSupport
 		private LoggingTripCodeList scopeTripCodeList;
 		#endregion
 		#region Monitor
-		public delegate void MonitorUpdatedHandler();
         public event MonitorUpdatedHandler MonitorParamUpdated;
 
-		public delegate void MonitorEnableHandler(bool isEnable);
-        public event MonitorEnableHandler MonitorEnableChanged;
+        private MonitorUpdatedHandler ae;
+        private MonitorEnableHandler af;
+        private PlcStateChangeHandler ad;
 
 		private monitorDefinition monitorSet;
 		private MonitorVariable[] monitorVariables;	

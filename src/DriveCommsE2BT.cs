@@ -89,6 +89,9 @@ namespace DriveSupport
 			return null;
 		}
 		
+		private const int MAX_NUM_COMM_ATTEMPTS = MAX_COMMS_ATTEMPTS;
+		private const int COMM_BYTES_TO_COMPARE = 10;
+
 		// Command to force drive temporarily into ASCII mode. Not required for BT communications.
 		protected override void SendSyncMsg() 
 		{

@@ -1525,5 +1525,82 @@ namespace DriveSupport
             reply = null;
             return commResult.NO_REPLY;
         }
+    
+        // This generation keeps no user default set.
+        public override commResult SaveUserDefaultInDrive(int address, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        public override commResult ClearUserDefaultInDrive(int address, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        // This generation has no PLC.
+        public override commResult HasPlc(targetDevice target, int address, out bool plc, out bool plcLocked)
+        {
+            plc = false;
+            plcLocked = false;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadPlcFromDrive(targetDevice target, int address, out byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress)
+        {
+            plcCode = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult WritePlcToDrive(targetDevice target, int address, byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        public override commResult ErasePlcInDrive(targetDevice target, int address, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        public override commResult ReadBulkParamsByGroupIndex(targetDevice target, int address, int totalNumberToRead, int group, out ReadParameterValue[] readParameterValue, bool? sendSyncMsg)
+        {
+            readParameterValue = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadParamsInfo(targetDevice target, int address, out string paramName, out InfoMessage infoMessage, bool? sendSyncMsg)
+        {
+            paramName = null;
+            infoMessage = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadTriggeredChannelData(int address, int channel, int index, out int[] reply, bool? sendSyncMsg)
+        {
+            reply = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadTriggeredSetting(int address, out int[] reply, bool? sendSyncMsg)
+        {
+            reply = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadDrivePresetSpeed(targetDevice target, int address, out int driveSpeed, bool? sendSyncMsg)
+        {
+            driveSpeed = 0;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadInterParams(int address, int index, out int paramValue, bool? sendSyncMsg)
+        {
+            paramValue = 0;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ResetVarialbesInDrive(int address, int cmd, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
+        }
     }
 }

@@ -2402,6 +2402,43 @@ namespace DriveSupport
             return commResult.NO_REPLY;
         }
 
+        // This generation has no PLC.
+        public override commResult HasPlc(targetDevice target, int address, out bool plc, out bool plcLocked)
+        {
+            plc = false;
+            plcLocked = false;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadPlcFromDrive(targetDevice target, int address, out byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress)
+        {
+            plcCode = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult WritePlcToDrive(targetDevice target, int address, byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        public override commResult ErasePlcInDrive(targetDevice target, int address, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
+        }
+
+        public override commResult ReadParamsInfo(targetDevice target, int address, out string paramName, out InfoMessage infoMessage, bool? sendSyncMsg)
+        {
+            paramName = null;
+            infoMessage = null;
+            return commResult.NO_REPLY;
+        }
+
+        public override commResult ReadDrivePresetSpeed(targetDevice target, int address, out int driveSpeed, bool? sendSyncMsg)
+        {
+            driveSpeed = 0;
+            return commResult.NO_REPLY;
+        }
+
         #endregion
     }
 }

@@ -4,7 +4,6 @@ using System.Text;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
-using Syrovio.LightingDrive;
 namespace DriveSupport
 {
     class DriveCommsP2Wired:DriveComms 
@@ -2809,6 +2808,42 @@ namespace DriveSupport
                 }
             }
             return code;
+        }
+    
+        /// <summary>
+        /// Saves or clears the user default set with the command-255 write that E3 drives take:
+        /// value 0x1000 saves, 0x2000 clears.
+        /// </summary>
+        public override DriveComms.commResult SaveUserDefaultInDrive(int address, bool? sendSyncMsg)
+        {
+            return WriteSingleParam(DriveComms.targetDevice.DRIVE, address, 0, 0, 255, 0, 0x1000, sendSyncMsg);
+        }
+
+        public override DriveComms.commResult ClearUserDefaultInDrive(int address, bool? sendSyncMsg)
+        {
+            return WriteSingleParam(DriveComms.targetDevice.DRIVE, address, 0, 0, 255, 0, 0x2000, sendSyncMsg);
+        }
+
+        public override DriveComms.commResult WriteListCompletion(DriveComms.targetDevice target, int address, bool? sendSyncMsg)
+        {
+            return WriteListSingleParam(target, address, 0, 255, 255, 0, sendSyncMsg);
+        }
+
+        public override DriveComms.commResult ReadDrivePresetSpeed(DriveComms.targetDevice target, int address, out int driveSpeed, bool? sendSyncMsg)
+        {
+            driveSpeed = 0;
+            return commResult.NO_REPLY;
+        }
+
+        public override DriveComms.commResult ReadInterParams(int address, int index, out int paramValue, bool? sendSyncMsg)
+        {
+            paramValue = 0;
+            return commResult.NO_REPLY;
+        }
+
+        public override DriveComms.commResult ResetVarialbesInDrive(int address, int cmd, bool? sendSyncMsg)
+        {
+            return commResult.ERROR_REPLY;
         }
     }
 }

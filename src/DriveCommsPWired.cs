@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Collections.Generic;
-using DriveApp;
 
 
 namespace DriveSupport

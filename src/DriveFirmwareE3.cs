@@ -310,7 +310,7 @@ namespace DriveSupport
 				}
 
 				// check drv and file sizes match
-				if (!DriveAndFileTypeMatched(drv_powerUnitSize, file_drvType <<4 , false, autoManual, mode))
+				if (!DriveAndFileTypeMatched(drv_powerUnitSize, file_drvType <<4 , false, autoManual, mode, -1, -1))
 				{
 					errors=errors+Notification.GetFormattedString("UpdateDriveTypeMatchFailed") + "\r\n";
 					return false;

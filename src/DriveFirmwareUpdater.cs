@@ -1762,7 +1762,7 @@ namespace DriveSupport
             DriveComms.driveStatus driveState;
             int driveTripCode, drivePDStatus = 0;
 
-            if (comms.GetDriveStatusWithTerminalStatus(DriveComms.targetDevice.DRIVE, driveAddress, out driveState, out driveTripCode, out drivePDStatus, out isExt24V, null) != DriveComms.responseCode.OK)
+            if (comms.GetDriveStatusWithTerminalStatus(DriveComms.targetDevice.DRIVE, driveAddress, out driveState, out driveTripCode, out drivePDStatus, out isExt24V, null) != DriveComms.commResult.SUCCESS)
             {
                 errorMessage = Notification.GetFormattedString("UpdateNoComms", driveAddress);
                 return false;
@@ -1869,7 +1869,7 @@ namespace DriveSupport
             for (int attempts = 0; attempts < 10; attempts++)
             {
                 response = comms.DriveInUpgradeMode(driveAddress, null, (ushort)mode);
-                if (response == DriveComms.commResult.COMMS_SUCCESSFUL)
+                if (response == DriveComms.commResult.SUCCESS)
                 {
                     return true;
                 }
@@ -1877,7 +1877,7 @@ namespace DriveSupport
                 DriveComms.driveStatus status;
                 int driveTripCode;
                 response = comms.GetDriveStatus(DriveComms.targetDevice.DRIVE, driveAddress, out status, out driveTripCode, null);
-                if (response != DriveComms.commResult.COMMS_SUCCESSFUL)
+                if (response != DriveComms.commResult.SUCCESS)
                 {
                     return true;
                 }
@@ -2247,7 +2247,7 @@ namespace DriveSupport
 
             InfoMessage IMsg;
 
-            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE,(byte)driveAddress,out IMsg,null) != DriveComms.commResult.COMMS_SUCCESSFUL)
+            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE,(byte)driveAddress,out IMsg,null) != DriveComms.commResult.SUCCESS)
             {
                 error = Notification.GetFormattedString("UpdateCommsLossMsg");
                 return -1;
@@ -2267,7 +2267,7 @@ namespace DriveSupport
 
             InfoMessage IMsg;
 
-            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE, (byte)driveAddress, out IMsg, null) != DriveComms.commResult.COMMS_SUCCESSFUL)
+            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE, (byte)driveAddress, out IMsg, null) != DriveComms.commResult.SUCCESS)
             {
                 error = Notification.GetFormattedString("UpdateCommsLossMsg");
                 return null;
@@ -2290,7 +2290,7 @@ namespace DriveSupport
             ReadParameterValue driveSerialNumberValue;
             // This reads the hardware ID from parameter 248 or 185 in its own group, not from the
             // serial number.
-            if (comms.ReadSingleParam(DriveComms.targetDevice.DRIVE, (byte)driveAddress, 0, 255, isC2 ? 248 : 185, out driveSerialNumberValue, null) != DriveComms.commResult.COMMS_SUCCESSFUL)
+            if (comms.ReadSingleParam(DriveComms.targetDevice.DRIVE, (byte)driveAddress, 0, 255, isC2 ? 248 : 185, out driveSerialNumberValue, null) != DriveComms.commResult.SUCCESS)
             {
                 error = Notification.GetFormattedString("UpdateCommsLossMsg");
                 return -1;
@@ -2306,7 +2306,7 @@ namespace DriveSupport
             error = "";
 
             ReadParameterValue driveSerialNumberValue;
-            if (comms.ReadSingleParam(DriveComms.targetDevice.DRIVE, (byte)driveAddress, 0, paramIndex, 0, out driveSerialNumberValue, null) != DriveComms.commResult.COMMS_SUCCESSFUL)
+            if (comms.ReadSingleParam(DriveComms.targetDevice.DRIVE, (byte)driveAddress, 0, paramIndex, 0, out driveSerialNumberValue, null) != DriveComms.commResult.SUCCESS)
             {
                 error = Notification.GetFormattedString("UpdateCommsLossMsg");
                 return null;
@@ -2323,7 +2323,7 @@ namespace DriveSupport
 
             InfoMessage IMsg;
 
-            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE, (byte)driveAddress, out IMsg, null) != DriveComms.commResult.COMMS_SUCCESSFUL)
+            if (comms.ReadInfoMessage(DriveComms.targetDevice.DRIVE, (byte)driveAddress, out IMsg, null) != DriveComms.commResult.SUCCESS)
             {
                 error = Notification.GetFormattedString("UpdateCommsLossMsg");
                 return -1;

@@ -265,7 +265,7 @@ namespace DriveSupport
                 {
                     itemDefinitions.Add(new ServiceParamItemDefinition(entry, driveID));
                 }
-                driveDescription = driveSupport.DriveDescription(driveID, driveUnit == 0 ? PowerType.IO : PowerType.power, driveDefinition);
+                driveDescription = driveSupport.DriveDescription(driveID, driveUnit == 0 ? PowerType.kW : PowerType.HP, driveDefinition);
 
                 int readValue = 0;
                 int readFailures = 0;

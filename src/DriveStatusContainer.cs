@@ -1,3 +1,5 @@
+using DisplayValue = int[];
+
 namespace DriveSupport
 {
     /// <summary>

@@ -1705,6 +1705,12 @@ namespace DriveSupport
 
         #region Accessory Functions
         protected const string DDF_EXTENSION = ".ddfs";
+
+        // The comms protocols a definition's driveCommsProtocol names (GetNewCommsObject).
+        public const string COMMSPROTOCOL_P2 = "P2";
+        public const string COMMSPROTOCOL_P = "P";
+        public const string COMMSPROTOCOL_E2 = "E2";
+        public const string COMMSPROTOCOL_E3 = "E3";
         protected readonly string DDF_NAMESPACE = "http://www.elrivia.co.uk/DriveDefinition.xsd";
         protected readonly string DDF_SCHEMA = "DriveSupport.DriveDefinition.xsd";
 

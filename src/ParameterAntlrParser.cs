@@ -1,4 +1,4 @@
-using System.Collections.Generic;using System;using System.Diagnostics;using System.IO;using Antlr.Runtime;using IList 		= System.Collections.IList;using ArrayList 	= System.Collections.ArrayList;using Stack 		= Antlr.Runtime.Collections.StackList;using IDictionary	= System.Collections.IDictionary;using Hashtable 	= System.Collections.Hashtable;
+using System.Collections.Generic;using System;using System.Diagnostics;using System.IO;using Antlr.Runtime;using IList 		= System.Collections.IList;using ArrayList 	= System.Collections.ArrayList;using IDictionary	= System.Collections.IDictionary;using Hashtable 	= System.Collections.Hashtable;
 namespace DriveSupport 
 {
 /// <summary>
@@ -144,7 +144,7 @@ public class ParameterAntlrParser : Parser
     	                // Every PushFollow is matched by this decrement after the sub-rule
     	                // returns. The follow stack is what Recover uses to resynchronise, so
     	                // dropping either half leaves it unbalanced for later errors.
-    	                state.followingStackPointer--;
+    	                state._fsp--;
     	                Match(input,RPAREN,FOLLOW_RPAREN_in_selective321); 
     	                Match(input,36,FOLLOW_36_in_selective323); 
     	                // Body of the true branch. It needs one or more statements, and an empty
@@ -198,7 +198,7 @@ public class ParameterAntlrParser : Parser
     	                                    // blocks happens only when every enclosing condition
     	                                    // holds.
     	                                    numeric_or_set_param8 = numeric_or_set_param(ConditionTrue && expr7);
-    	                                    state.followingStackPointer--;
+    	                                    state._fsp--;
     	                                    Match(input,SEMI,FOLLOW_SEMI_in_selective337); 
     	                                    // Each statement in a taken branch overwrites ret, so
     	                                    // the last one wins. For example, "if (true) { 1; 2;
@@ -211,7 +211,7 @@ public class ParameterAntlrParser : Parser
     	                                    {
     	                                    PushFollow(FOLLOW_selective_in_selective352);
     	                                    selective9 = selective(ConditionTrue && expr7);
-    	                                    state.followingStackPointer--;
+    	                                    state._fsp--;
     	                                    // A nested block's value replaces ret only when this
     	                                    // branch is live. Otherwise the nested result is
     	                                    // parsed and discarded.
@@ -305,7 +305,7 @@ public class ParameterAntlrParser : Parser
     	                                	        // The branch is live only when the outer condition
     	                                	        // holds and expr7 is false.
     	                                	        numeric_or_set_param8 = numeric_or_set_param(ConditionTrue && !expr7);
-    	                                	        state.followingStackPointer--;
+    	                                	        state._fsp--;
     	                                	        Match(input,SEMI,FOLLOW_SEMI_in_selective392); 
     	                                	        if(expr7==false) { ret=numeric_or_set_param8;}
     	                                	        
@@ -315,7 +315,7 @@ public class ParameterAntlrParser : Parser
     	                                	        {
     	                                	        PushFollow(FOLLOW_selective_in_selective408);
     	                                	        selective10 = selective(ConditionTrue && !expr7);
-    	                                	        state.followingStackPointer--;
+    	                                	        state._fsp--;
     	                                	        if(ConditionTrue && !expr7==true) {ret=selective10;}
     	                                	        
     	                                	        }
@@ -347,7 +347,7 @@ public class ParameterAntlrParser : Parser
     	                                {
     	                                PushFollow(FOLLOW_selective_in_selective426);
     	                                selective10 = selective(ConditionTrue && !expr7);
-    	                                state.followingStackPointer--;
+    	                                state._fsp--;
     	                                if(ConditionTrue && expr7==false) {ret=selective10;}
     	                                
     	                                }
@@ -431,7 +431,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            PushFollow(FOLLOW_numeric_in_numeric_or_set_param470);
     	            numeric11 = numeric();
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            ret=numeric11; DebugInfo("nosp (num) "+numeric11);
     	            
     	            }
@@ -440,7 +440,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            PushFollow(FOLLOW_paramSet_in_numeric_or_set_param482);
     	            paramSet(ConditionTrue);
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            // An assignment yields -1 whether or not it wrote anything, so a branch ending
     	            // in an assignment gives -1 as its value.
     	            ret=-1;DebugInfo("nosp (assign) ");
@@ -507,7 +507,7 @@ public class ParameterAntlrParser : Parser
     	            // The top-level condition is true here because this value's own guard is
     	            // applied later, in paramSetInt.
     	            selective12 = selective(true);
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            ret=selective12; DebugInfo("proc val (sel) "+selective12);
     	            
     	            }
@@ -536,7 +536,7 @@ public class ParameterAntlrParser : Parser
     	            	        // Each item is parsed with ConditionTrue = true, so a nested
     	            	        // SET_PARAM_VALUE here always writes.
     	            	        numeric_or_set_param13 = numeric_or_set_param(true);
-    	            	        state.followingStackPointer--;
+    	            	        state._fsp--;
     	            	        ret=numeric_or_set_param13; DebugInfo("proc val (num) "+numeric_or_set_param13);
     	            	        
     	            	        }
@@ -605,7 +605,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_in_int_comparison545);
     	    	numeric14 = numeric();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	
     	    	int alt10 = 6;
     	    	// A missing operator raises NoViableAltException, which is reported below. The
@@ -656,7 +656,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,EQ,FOLLOW_EQ_in_int_comparison552); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison556);
     	    	        numeric15 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=(numeric14==numeric15);DebugInfo("EQ "+numeric14+" "+numeric15);
     	    	        
     	    	        }
@@ -666,7 +666,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,NEQ,FOLLOW_NEQ_in_int_comparison565); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison569);
     	    	        numeric16 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=!(numeric14 == numeric16);DebugInfo("NEQ "+numeric14+" "+numeric16);
     	    	        
     	    	        }
@@ -676,7 +676,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,LT,FOLLOW_LT_in_int_comparison578); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison582);
     	    	        numeric17 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=numeric14 < numeric17;DebugInfo("LT "+numeric14+" "+numeric17);
     	    	        
     	    	        }
@@ -686,7 +686,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,GT,FOLLOW_GT_in_int_comparison591); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison595);
     	    	        numeric18 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=numeric14 > numeric18;DebugInfo("GT "+numeric14+" "+numeric18);
     	    	        
     	    	        }
@@ -696,7 +696,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,GTE,FOLLOW_GTE_in_int_comparison604); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison608);
     	    	        numeric19 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=numeric14 >= numeric19;DebugInfo("GTE "+numeric14+" "+numeric19);
     	    	        
     	    	        }
@@ -706,7 +706,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,LTE,FOLLOW_LTE_in_int_comparison617); 
     	    	        PushFollow(FOLLOW_numeric_in_int_comparison621);
     	    	        numeric20 = numeric();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret=numeric14 <= numeric20;DebugInfo("LTE "+numeric14+" "+numeric20);
     	    	        
     	    	        }
@@ -750,7 +750,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_subExpr_in_expr653);
     	    	subExpr21 = subExpr();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	// The first operand seeds the result. Each later operand folds in with | or &
     	    	// according to the operator in front of it.
     	    	ret=subExpr21;
@@ -776,7 +776,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,LOGICAL_OR,FOLLOW_LOGICAL_OR_in_expr666); 
     			    	    PushFollow(FOLLOW_subExpr_in_expr670);
     			    	    subExpr22 = subExpr();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    // The non-short-circuit |= and &= keep evaluation order identical for
     			    	    // every operand, so reads through the evaluator always happen.
     			    	    ret|=subExpr22;
@@ -788,7 +788,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,LOGICAL_AND,FOLLOW_LOGICAL_AND_in_expr684); 
     			    	    PushFollow(FOLLOW_subExpr_in_expr688);
     			    	    subExpr23 = subExpr();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret&=subExpr23;
     			    	    
     			    	    }
@@ -889,7 +889,7 @@ public class ParameterAntlrParser : Parser
     	            Match(input,LPAREN,FOLLOW_LPAREN_in_subExpr730); 
     	            PushFollow(FOLLOW_expr_in_subExpr734);
     	            expr24 = expr();
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            Match(input,RPAREN,FOLLOW_RPAREN_in_subExpr736); 
     	            ret=expr24;
     	            
@@ -899,7 +899,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            PushFollow(FOLLOW_int_comparison_in_subExpr750);
     	            int_comparison25 = int_comparison();
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            ret=int_comparison25;DebugInfo("int comp "+int_comparison25);
     	            
     	            }
@@ -922,7 +922,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            PushFollow(FOLLOW_isKw_in_subExpr791);
     	            isKw26 = isKw();
-    	            state.followingStackPointer--;
+    	            state._fsp--;
     	            ret=isKw26;DebugInfo("is kW "+isKw26);
     	            
     	            }
@@ -961,7 +961,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_or_in_numeric815);
     	    	numeric_or27 = numeric_or();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_or27;DebugInfo("numeric "+numeric_or27);
     	    
     	    }
@@ -997,7 +997,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_xor_in_numeric_or837);
     	    	numeric_xor28 = numeric_xor();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_xor28;
     	    	do 
     	    	{
@@ -1017,7 +1017,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,BITWISE_OR,FOLLOW_BITWISE_OR_in_numeric_or845); 
     			    	    PushFollow(FOLLOW_numeric_xor_in_numeric_or849);
     			    	    numeric_xor29 = numeric_xor();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    // The debug text shows the first operand, not the running total, when
     			    	    // there are more than two terms.
     			    	    ret|=numeric_xor29;DebugInfo("num or "+ret+" ("+numeric_xor28+" | "+numeric_xor29+")");
@@ -1067,7 +1067,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_and_in_numeric_xor878);
     	    	numeric_and30 = numeric_and();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_and30;
     	    	do 
     	    	{
@@ -1087,7 +1087,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,XOR,FOLLOW_XOR_in_numeric_xor884); 
     			    	    PushFollow(FOLLOW_numeric_and_in_numeric_xor888);
     			    	    numeric_and31 = numeric_and();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret^=numeric_and31;DebugInfo("num xor "+ret+" ("+numeric_and30+" ^ "+numeric_and31+")");
     			    	    
     			    	    }
@@ -1135,7 +1135,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_shift_in_numeric_and915);
     	    	numeric_shift32 = numeric_shift();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_shift32;DebugInfo("num and "+ret);
     	    	do 
     	    	{
@@ -1155,7 +1155,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,BITWISE_AND,FOLLOW_BITWISE_AND_in_numeric_and922); 
     			    	    PushFollow(FOLLOW_numeric_shift_in_numeric_and926);
     			    	    numeric_shift33 = numeric_shift();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret&=numeric_shift33;DebugInfo("num and "+ret+" ("+numeric_shift32+" & "+numeric_shift33+")");
     			    	    
     			    	    }
@@ -1205,7 +1205,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift951);
     	    	numeric_add_sub34 = numeric_add_sub();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_add_sub34;
     	    	int alt16 = 3;
     	    	int LA16_1 = input.LA(1);
@@ -1225,7 +1225,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,SHIFT_LEFT,FOLLOW_SHIFT_LEFT_in_numeric_shift957); 
     	    	        PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift961);
     	    	        numeric_add_sub35 = numeric_add_sub();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret <<= numeric_add_sub35;DebugInfo("num shift "+ret+" ("+numeric_add_sub34+" << "+numeric_add_sub35+")");
     	    	        
     	    	        }
@@ -1235,7 +1235,7 @@ public class ParameterAntlrParser : Parser
     	    	        Match(input,SHIFT_RIGHT,FOLLOW_SHIFT_RIGHT_in_numeric_shift973); 
     	    	        PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift977);
     	    	        numeric_add_sub36 = numeric_add_sub();
-    	    	        state.followingStackPointer--;
+    	    	        state._fsp--;
     	    	        ret >>= numeric_add_sub36;DebugInfo("num shift "+ret+" ("+numeric_add_sub34+" >> "+numeric_add_sub36+")");
     	    	        
     	    	        }
@@ -1279,7 +1279,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1007);
     	    	numeric_mult_div37 = numeric_mult_div();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numeric_mult_div37;
     	    	do 
     	    	{
@@ -1303,7 +1303,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,ADD,FOLLOW_ADD_in_numeric_add_sub1013); 
     			    	    PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1017);
     			    	    numeric_mult_div38 = numeric_mult_div();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret+=numeric_mult_div38;DebugInfo("num add "+ret+" ("+numeric_mult_div37+" + "+numeric_mult_div38+")");
     			    	    
     			    	    }
@@ -1313,7 +1313,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,SUBTRACT,FOLLOW_SUBTRACT_in_numeric_add_sub1026); 
     			    	    PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1030);
     			    	    numeric_mult_div39 = numeric_mult_div();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret-=numeric_mult_div39;DebugInfo("num sub "+ret+" ("+numeric_mult_div37+" - "+numeric_mult_div39+")");
     			    	    
     			    	    }
@@ -1365,7 +1365,7 @@ public class ParameterAntlrParser : Parser
     	    {
     	    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1060);
     	    	numericAtom40 = numericAtom();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	ret=numericAtom40;
     	    	do 
     	    	{
@@ -1399,7 +1399,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,MULTIPLY,FOLLOW_MULTIPLY_in_numeric_mult_div1066); 
     			    	    PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1070);
     			    	    numericAtom41 = numericAtom();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret*=numericAtom41;DebugInfo("num mdm "+ret+" ("+numericAtom40+" * "+numericAtom41+")");
     			    	    
     			    	    }
@@ -1409,7 +1409,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,DIVIDE,FOLLOW_DIVIDE_in_numeric_mult_div1079); 
     			    	    PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1083);
     			    	    numericAtom42 = numericAtom();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret/=numericAtom42;DebugInfo("num mdm "+ret+" ("+numericAtom40+" / "+numericAtom42+")");
     			    	    
     			    	    }
@@ -1419,7 +1419,7 @@ public class ParameterAntlrParser : Parser
     			    	    Match(input,MODULUS,FOLLOW_MODULUS_in_numeric_mult_div1092); 
     			    	    PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1096);
     			    	    numericAtom43 = numericAtom();
-    			    	    state.followingStackPointer--;
+    			    	    state._fsp--;
     			    	    ret%=numericAtom43;DebugInfo("num mdm "+ret+" ("+numericAtom40+" %% "+numericAtom43+")");
     			    	    
     			    	    }
@@ -1535,7 +1535,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            	PushFollow(FOLLOW_driveCode_in_numericAtom1153);
     	            	driveCode47 = driveCode();
-    	            	state.followingStackPointer--;
+    	            	state._fsp--;
     	            	ret=driveCode47;
     	            
     	            }
@@ -1544,7 +1544,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            	PushFollow(FOLLOW_driveSubCode_in_numericAtom1165);
     	            	driveSubCode48 = driveSubCode();
-    	            	state.followingStackPointer--;
+    	            	state._fsp--;
     	            	ret=driveSubCode48;
     	            
     	            }
@@ -1553,7 +1553,7 @@ public class ParameterAntlrParser : Parser
     	            {
     	            	PushFollow(FOLLOW_paramValue_in_numericAtom1177);
     	            	paramValue50 = paramValue();
-    	            	state.followingStackPointer--;
+    	            	state._fsp--;
     	            	ret=paramValue50;DebugInfo("paramValue "+paramValue50);
     	            
     	            }
@@ -1693,7 +1693,7 @@ public class ParameterAntlrParser : Parser
     	    	        {
     	    	        	PushFollow(FOLLOW_paramSetInt_in_paramSet1214);
     	    	        	paramSetInt(ConditionTrue);
-    	    	        	state.followingStackPointer--;
+    	    	        	state._fsp--;
     	    	        
     	    	        }
     	    	        break;
@@ -1701,7 +1701,7 @@ public class ParameterAntlrParser : Parser
     	    	        {
     	    	        	PushFollow(FOLLOW_paramSetString_in_paramSet1220);
     	    	        	paramSetString(ConditionTrue);
-    	    	        	state.followingStackPointer--;
+    	    	        	state._fsp--;
     	    	        
     	    	        }
     	    	        break;
@@ -1755,7 +1755,7 @@ public class ParameterAntlrParser : Parser
     	    	// The value is computed before the guard, so the tokens are consumed and a skipped
     	    	// assignment still leaves the parser positioned at ';'.
     	    	processed_value51 = processed_value();
-    	    	state.followingStackPointer--;
+    	    	state._fsp--;
     	    	if(ConditionTrue) {
     	    	DebugInfo("setting to value: "+processed_value51);
     	    	// Writes through the evaluator. A null evaluator throws NullReferenceException

@@ -4,7 +4,6 @@ namespace  DriveSupport
 using Antlr.Runtime;
 using IList 		= System.Collections.IList;
 using ArrayList 	= System.Collections.ArrayList;
-using Stack 		= Antlr.Runtime.Collections.StackList;
 
 using IDictionary	= System.Collections.IDictionary;
 using Hashtable 	= System.Collections.Hashtable;
@@ -181,7 +180,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	// The condition is evaluated even when ConditionTrue is already false.
                   	// Evaluator calls inside a dead branch still run.
                   	e = expr();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	Match(input,RPAREN,FOLLOW_RPAREN_in_range_selection318); 
                   	// 37 is '{'.
@@ -256,7 +255,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	      	// Passes the combined condition down, so the nested rule assigns its
                   	      	// own val only when every enclosing test along the path holds.
                   	      	r2 = range_selection(ConditionTrue && e);
-                  	      	state.followingStackPointer--;
+                  	      	state._fsp--;
 
                   	      	// The nested call may return null when none of its branches apply.
                   	      	// That null is passed upward as it is.
@@ -382,7 +381,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	        	      	      	// inside the else block sees its full enclosing
                   	        	      	      	// condition.
                   	        	      	      	r2 = range_selection(ConditionTrue && !e);
-                  	        	      	      	state.followingStackPointer--;
+                  	        	      	      	state._fsp--;
 
                   	        	      	      	if (ConditionTrue && !e) 
                   	        	      	      	{
@@ -407,7 +406,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	        	      	// else-if ladder nests one call per step and uses stack
                   	        	      	// depth in proportion.
                   	        	      	r2 = range_selection(ConditionTrue && !e);
-                  	        	      	state.followingStackPointer--;
+                  	        	      	state._fsp--;
 
                   	        	      	if (ConditionTrue && !e) 
                   	        	      	{
@@ -503,7 +502,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	Match(input,LPAREN,FOLLOW_LPAREN_in_unit_selection455); 
                   	PushFollow(FOLLOW_expr_in_unit_selection459);
                   	e = expr();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	Match(input,RPAREN,FOLLOW_RPAREN_in_unit_selection461); 
                   	Match(input,37,FOLLOW_37_in_unit_selection463); 
@@ -573,7 +572,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	      	// Passes the combined condition down so the nested chain only assigns
                   	      	// when all enclosing tests hold.
                   	      	r2 = unit_selection(ConditionTrue && e);
-                  	      	state.followingStackPointer--;
+                  	      	state._fsp--;
 
                   	      	if (ConditionTrue) 
                   	      	{
@@ -687,7 +686,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	        	      	      {
                   	        	      	      	PushFollow(FOLLOW_unit_selection_in_unit_selection533);
                   	        	      	      	r2 = unit_selection(ConditionTrue && !e);
-                  	        	      	      	state.followingStackPointer--;
+                  	        	      	      	state._fsp--;
 
                   	        	      	      	if (ConditionTrue && !e) 
                   	        	      	      	{
@@ -708,7 +707,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	        	      	// Unbraced else chain: each "else if" step adds one
                   	        	      	// recursive call.
                   	        	      	r2 = unit_selection(ConditionTrue && !e);
-                  	        	      	state.followingStackPointer--;
+                  	        	      	state._fsp--;
 
                   	        	      	if (ConditionTrue && !e) 
                   	        	      	{
@@ -776,7 +775,7 @@ public class ParameterRangeAntlrParser : Parser {
             	// The left side is a full numeric expression, so "a + 1 == b << 2" compares two
             	// computed ints.
             	ln = numeric();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	// ParameterRangeAntlr.g:188:5: ( EQ rn= numeric | NEQ rn= numeric | LT rn= numeric | GT rn= numeric | GTE rn= numeric | LTE rn= numeric)
             	int alt12 = 6;
@@ -829,7 +828,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,EQ,FOLLOW_EQ_in_int_comparison602); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison606);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	// Both operands are fully evaluated before the compare. For example,
             	      	// "DRIVE_CODE == 0x10" reads the evaluator first and then parses the hex
@@ -843,7 +842,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,NEQ,FOLLOW_NEQ_in_int_comparison615); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison619);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	b = ln != rn; DebugInfo("NEQ " + ln + " " + rn);
             	      }
@@ -854,7 +853,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,LT,FOLLOW_LT_in_int_comparison628); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison632);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	// This is a signed int comparison. A hex literal that ParseHexValue maps
             	      	// to a negative int orders below positive values.
@@ -867,7 +866,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,GT,FOLLOW_GT_in_int_comparison641); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison645);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	b = ln > rn; DebugInfo("GT " + ln + " " + rn);
             	      }
@@ -878,7 +877,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,GTE,FOLLOW_GTE_in_int_comparison654); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison658);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	b = ln >= rn; DebugInfo("GTE " + ln + " " + rn);
             	      }
@@ -889,7 +888,7 @@ public class ParameterRangeAntlrParser : Parser {
             	      	Match(input,LTE,FOLLOW_LTE_in_int_comparison667); 
             	      	PushFollow(FOLLOW_numeric_in_int_comparison671);
             	      	rn = numeric();
-            	      	state.followingStackPointer--;
+            	      	state._fsp--;
 
             	      	b = ln <= rn; DebugInfo("LTE " + ln + " " + rn);
             	      }
@@ -936,7 +935,7 @@ public class ParameterRangeAntlrParser : Parser {
             	// The first operand seeds the running result, which each later operand combines
             	// into.
             	l = subExpr();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = l;
             	// ParameterRangeAntlr.g:201:5: ( LOGICAL_OR r= subExpr | LOGICAL_AND r= subExpr )*
@@ -966,7 +965,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,LOGICAL_OR,FOLLOW_LOGICAL_OR_in_expr716); 
             			    	PushFollow(FOLLOW_subExpr_in_expr720);
             			    	r = subExpr();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Uses non-short-circuit |=. The right operand is always parsed
             			    	// and evaluated, which is needed to consume its tokens and means
@@ -980,7 +979,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,LOGICAL_AND,FOLLOW_LOGICAL_AND_in_expr734); 
             			    	PushFollow(FOLLOW_subExpr_in_expr738);
             			    	r = subExpr();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Uses non-short-circuit &=, for the same reason as the OR case:
             			    	// the operand's tokens must be consumed whatever the current
@@ -1082,7 +1081,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	// The nested expr restarts the left-to-right evaluation, which is how grouping
                   	// overrides the flat precedence of && and ||.
                   	l = expr();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	Match(input,RPAREN,FOLLOW_RPAREN_in_subExpr786); 
                   	b = l;
@@ -1093,7 +1092,7 @@ public class ParameterRangeAntlrParser : Parser {
                   {
                   	PushFollow(FOLLOW_int_comparison_in_subExpr800);
                   	i = int_comparison();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	// A bare number is never a condition on its own. It must be followed by a
                   	// comparison operator or the parse fails inside int_comparison.
@@ -1121,7 +1120,7 @@ public class ParameterRangeAntlrParser : Parser {
                   	// Asks the evaluator for the power-class flag each time IS_KW appears, so
                   	// repeated uses each make a call.
                   	isK = isKw();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	b = isK; DebugInfo("is kW "+isK);
                   }
@@ -1159,7 +1158,7 @@ public class ParameterRangeAntlrParser : Parser {
             	PushFollow(FOLLOW_numeric_or_in_numeric864);
             	// Delegates to the loosest-binding level.
             	no = numeric_or();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = no;
             	DebugInfo("numeric "+no);
@@ -1195,7 +1194,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numeric_xor_in_numeric_or886);
             	n = numeric_xor();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n;
             	// ParameterRangeAntlr.g:221:19: ( BITWISE_OR r= numeric_xor )*
@@ -1219,7 +1218,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,BITWISE_OR,FOLLOW_BITWISE_OR_in_numeric_or894); 
             			    	PushFollow(FOLLOW_numeric_xor_in_numeric_or898);
             			    	r = numeric_xor();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// The debug text shows n, the first operand only, not the running
             			    	// value, once three or more terms are chained.
@@ -1266,7 +1265,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numeric_and_in_numeric_xor927);
             	n = numeric_and();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n;
             	// ParameterRangeAntlr.g:226:20: ( XOR r= numeric_and )*
@@ -1290,7 +1289,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,XOR,FOLLOW_XOR_in_numeric_xor933); 
             			    	PushFollow(FOLLOW_numeric_and_in_numeric_xor937);
             			    	r = numeric_and();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Left-associative: "6 ^ 3 ^ 1" is (6 ^ 3) ^ 1 = 5 ^ 1 = 4.
             			    	val ^= r; DebugInfo("num xor " + val + " (" + n + " ^ " + r + ")");
@@ -1337,7 +1336,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numeric_shift_in_numeric_and964);
             	n = numeric_shift();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n; DebugInfo("num and " + val);
             	// ParameterRangeAntlr.g:231:48: ( BITWISE_AND r= numeric_shift )*
@@ -1361,7 +1360,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,BITWISE_AND,FOLLOW_BITWISE_AND_in_numeric_and971); 
             			    	PushFollow(FOLLOW_numeric_shift_in_numeric_and975);
             			    	r = numeric_shift();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Left-associative: "7 & 6 & 3" is (7 & 6) & 3 = 6 & 3 = 2.
             			    	val &= r; DebugInfo("num and " + val + " (" + n + " & " + r + ")");
@@ -1409,7 +1408,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift1000);
             	n = numeric_add_sub();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n;
             	// ParameterRangeAntlr.g:237:21: ( ( SHIFT_LEFT r= numeric_add_sub ) | ( SHIFT_RIGHT r= numeric_add_sub ) )?
@@ -1437,7 +1436,7 @@ public class ParameterRangeAntlrParser : Parser {
             	        		Match(input,SHIFT_LEFT,FOLLOW_SHIFT_LEFT_in_numeric_shift1006); 
             	        		PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift1010);
             	        		r = numeric_add_sub();
-            	        		state.followingStackPointer--;
+            	        		state._fsp--;
 
             	        		// C# masks an int shift count to its low five bits: 1 << 33 gives
             	        		// 2, and a negative count is masked the same way.
@@ -1455,7 +1454,7 @@ public class ParameterRangeAntlrParser : Parser {
             	        		Match(input,SHIFT_RIGHT,FOLLOW_SHIFT_RIGHT_in_numeric_shift1022); 
             	        		PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift1026);
             	        		r = numeric_add_sub();
-            	        		state.followingStackPointer--;
+            	        		state._fsp--;
 
             	        		// This is an arithmetic shift on a signed int, so a negative value
             	        		// keeps its sign: -8 >> 1 is -4.
@@ -1500,7 +1499,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1056);
             	n = numeric_mult_div();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n;
             	// ParameterRangeAntlr.g:245:5: ( ADD r= numeric_mult_div | SUBTRACT r= numeric_mult_div )*
@@ -1528,7 +1527,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,ADD,FOLLOW_ADD_in_numeric_add_sub1062); 
             			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1066);
             			    	r = numeric_mult_div();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Left-associative: "10 - 3 + 2" is (10 - 3) + 2 = 9. Overflow
             			    	// behaviour follows the project's checked or unchecked setting.
@@ -1541,7 +1540,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,SUBTRACT,FOLLOW_SUBTRACT_in_numeric_add_sub1075); 
             			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1079);
             			    	r = numeric_mult_div();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// There is no unary minus in this grammar, so a negative value has
             			    	// to be written as a subtraction such as "0 - 5".
@@ -1589,7 +1588,7 @@ public class ParameterRangeAntlrParser : Parser {
             {
             	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1109);
             	n = numericAtom();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	val = n;
             	// ParameterRangeAntlr.g:251:18: ( MULTIPLY r= numericAtom | DIVIDE r= numericAtom | MODULUS r= numericAtom )*
@@ -1627,7 +1626,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,MULTIPLY,FOLLOW_MULTIPLY_in_numeric_mult_div1115); 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1119);
             			    	r = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	val *= r; DebugInfo("num mdm " + val + " (" + n + " * " + r + ")");
             			    }
@@ -1638,7 +1637,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,DIVIDE,FOLLOW_DIVIDE_in_numeric_mult_div1128); 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1132);
             			    	r = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// Integer division truncates toward zero: -7 / 2 is -3. A zero
             			    	// divisor throws DivideByZeroException. That is not a
@@ -1653,7 +1652,7 @@ public class ParameterRangeAntlrParser : Parser {
             			    	Match(input,MODULUS,FOLLOW_MODULUS_in_numeric_mult_div1141); 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1145);
             			    	r = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	// The remainder takes the sign of the dividend: -7 % 3 is -1. A
             			    	// zero divisor throws DivideByZeroException, just like division.
@@ -1762,7 +1761,7 @@ public class ParameterRangeAntlrParser : Parser {
                   {
                   	PushFollow(FOLLOW_driveCode_in_numericAtom1202);
                   	driveCode3 = driveCode();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	// Reads the evaluator's current drive code each time the keyword appears.
                   	val = driveCode3;
@@ -1773,7 +1772,7 @@ public class ParameterRangeAntlrParser : Parser {
                   {
                   	PushFollow(FOLLOW_paramValue_in_numericAtom1214);
                   	paramValue4 = paramValue();
-                  	state.followingStackPointer--;
+                  	state._fsp--;
 
                   	val = paramValue4; DebugInfo("paramValue "+paramValue4);
                   }

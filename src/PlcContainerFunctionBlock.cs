@@ -607,6 +607,19 @@ namespace DriveSupport
             this.container.SetGlobalIntVar(index, value);
         }
 
+        // The program is simulated on the desk without a drive, so a script reads no drive
+        // parameter (0) and its writes to drive parameters go nowhere.
+        public int ParamValue(int group, int param, string modifier)
+        {
+            return 0;
+        }
+        public void SetParamValue(int group, int param, string modifier, int value)
+        {
+        }
+        public void SetParamValue(int group, int param, string modifier, string value)
+        {
+        }
+
         public int GetProperty(string name)
         {
             // the property may be read from the drive file. for such a case return internal values from here.

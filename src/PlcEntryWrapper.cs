@@ -85,9 +85,9 @@ namespace DriveSupport{
         bool unsigned=true;  
         public PlcEntryWrapper(plcEntry entry, int ID, bool enableInput){
             sequence_id = -10;
-            // Inport and Output blocks never get the enable pin shown, whatever the caller asks
+            // Input and Output blocks never get the enable pin shown, whatever the caller asks
             // for.
-            this.enabledInput = enableInput && entry.type != plcEntryType.Inport && entry.type != plcEntryType.Output;
+            this.enabledInput = enableInput && entry.type != plcEntryType.Input && entry.type != plcEntryType.Output;
             this.properties = new List<KeyValuePair<string, object>>();
             this.units = new List<KeyValuePair<string, string>>();
             // Only the first element of Items2 decides which table type this block carries. An

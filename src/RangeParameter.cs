@@ -4,8 +4,6 @@ namespace DriveSupport {
     using System.Windows.Forms;
     using System.Xml.Serialization;
     using Antlr.Runtime;
-    using DriveSupport.Dialogs;
-    using Package.Utilities;
 
     /// <summary>
     /// Range Parameter Implemenation supporting all functionality reqiured by a Range Parameters

@@ -3,7 +3,6 @@ namespace DriveSupport
 	using Antlr.Runtime;
 	using IList 		= System.Collections.IList;
 	using ArrayList 	= System.Collections.ArrayList;
-	using Stack 		= Antlr.Runtime.Collections.StackList;
 
 	using IDictionary	= System.Collections.IDictionary;
 	using Hashtable 	= System.Collections.Hashtable;
@@ -193,7 +192,7 @@ namespace DriveSupport
 			    		    	// Each PushFollow is popped here once the subrule returns, so
 			    		    	// error recovery sees the right follow sets. Every push and pop
 			    		    	// must stay paired.
-			    		    	state.followingStackPointer--;
+			    		    	state._fsp--;
 
 			    		    	Match(input,RPAREN,FOLLOW_RPAREN_in_selective321); 
 			    		    	Match(input,35,FOLLOW_35_in_selective323); 
@@ -248,7 +247,7 @@ namespace DriveSupport
 			    		    			    	        	// skipped branches. A DRIVE_CODE in a skipped branch
 			    		    			    	        	// still queries the evaluator.
 			    		    			    	        	numeric_or_set_param1 = numeric_or_set_param(ConditionTrue && expr0);
-			    		    			    	        	state.followingStackPointer--;
+			    		    			    	        	state._fsp--;
 
 			    		    			    	        	Match(input,SEMI,FOLLOW_SEMI_in_selective337); 
 			    		    			    	        	// A plain value in the then-block is taken whenever
@@ -269,7 +268,7 @@ namespace DriveSupport
 			    		    			    	        {
 			    		    			    	        	PushFollow(FOLLOW_selective_in_selective352);
 			    		    			    	        	selective2 = selective(ConditionTrue && expr0);
-			    		    			    	        	state.followingStackPointer--;
+			    		    			    	        	state._fsp--;
 
 			    		    			    	        	// A nested if can return a value even when an outer
 			    		    			    	        	// condition failed, because its plain values depend
@@ -370,7 +369,7 @@ namespace DriveSupport
 			    		    	        	        			    {
 			    		    	        	        			    	PushFollow(FOLLOW_numeric_or_set_param_in_selective388);
 			    		    	        	        			    	numeric_or_set_param1 = numeric_or_set_param(ConditionTrue && !expr0);
-			    		    	        	        			    	state.followingStackPointer--;
+			    		    	        	        			    	state._fsp--;
 
 			    		    	        	        			    	Match(input,SEMI,FOLLOW_SEMI_in_selective392); 
 			    		    	        	        			    	// Else-block values are gated the same way: taken
@@ -386,7 +385,7 @@ namespace DriveSupport
 			    		    	        	        			    {
 			    		    	        	        			    	PushFollow(FOLLOW_selective_in_selective408);
 			    		    	        	        			    	selective2 = selective(ConditionTrue && !expr0);
-			    		    	        	        			    	state.followingStackPointer--;
+			    		    	        	        			    	state._fsp--;
 
 			    		    	        	        			    	if (ConditionTrue && !expr0)
 			    		    	        	        			    		numericValue = selective2;
@@ -414,7 +413,7 @@ namespace DriveSupport
 			    		    	        	        {
 			    		    	        	        	PushFollow(FOLLOW_selective_in_selective426);
 			    		    	        	        	selective2 = selective(ConditionTrue && !expr0);
-			    		    	        	        	state.followingStackPointer--;
+			    		    	        	        	state._fsp--;
 
 			    		    	        	        	if (ConditionTrue && !expr0)
 			    		    	        	        		numericValue = selective2;
@@ -478,7 +477,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_in_numeric_or_set_param470);
 			    	numeric3 = numeric();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	numericValue = numeric3;
 			    	DebugInfo( "nosp (num) " + numeric3);
@@ -542,7 +541,7 @@ namespace DriveSupport
 			            {
 			            	PushFollow(FOLLOW_selective_in_processed_value492);
 			            	selective4 = selective(true);
-			            	state.followingStackPointer--;
+			            	state._fsp--;
 
 			            	numericValue = selective4;
 			            	DebugInfo( "proc val (sel) " + selective4);
@@ -572,7 +571,7 @@ namespace DriveSupport
 			            			    {
 			            			    	PushFollow(FOLLOW_numeric_or_set_param_in_processed_value505);
 			            			    	numeric_or_set_param5 = numeric_or_set_param(true);
-			            			    	state.followingStackPointer--;
+			            			    	state._fsp--;
 
 			            			    	// Each plain value overwrites the previous one, so "5
 			            			    	// 7" yields 7.
@@ -645,7 +644,7 @@ namespace DriveSupport
 			    	// operator binds tighter than the comparison. "DRIVE_CODE & 0xF0 == 0x20"
 			    	// compares (DRIVE_CODE & 0xF0) with 0x20.
 			    	left = numeric();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	// DriveSupport\ServiceParamItemAntlr.g:127:3: ( EQ right= numeric | NEQ right= numeric | LT right= numeric | GT right= numeric | GTE right= numeric | LTE right= numeric )
 			    	int alt11 = 6;
@@ -698,7 +697,7 @@ namespace DriveSupport
 			    	        	Match(input,EQ,FOLLOW_EQ_in_int_comparison537); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison541);
 			    	        	right = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left == right );
 			    	        	DebugInfo( "EQ " + left + " " + right );
@@ -711,7 +710,7 @@ namespace DriveSupport
 			    	        	Match(input,NEQ,FOLLOW_NEQ_in_int_comparison550); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison554);
 			    	        	right2 = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left != right2 );
 			    	        	DebugInfo( "NEQ " + left + " " + right2 );
@@ -724,7 +723,7 @@ namespace DriveSupport
 			    	        	Match(input,LT,FOLLOW_LT_in_int_comparison563); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison567);
 			    	        	right3 = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left < right3 );
 			    	        	DebugInfo( "LT " + left + " " + right3 );
@@ -737,7 +736,7 @@ namespace DriveSupport
 			    	        	Match(input,GT,FOLLOW_GT_in_int_comparison576); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison580);
 			    	        	right4 = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left > right4 );
 			    	        	DebugInfo( "GT " + left + " " + right4 );
@@ -750,7 +749,7 @@ namespace DriveSupport
 			    	        	Match(input,GTE,FOLLOW_GTE_in_int_comparison589); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison593);
 			    	        	right5 = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left >= right5 );
 			    	        	DebugInfo( "GTE " + left + " " + right5 );
@@ -763,7 +762,7 @@ namespace DriveSupport
 			    	        	Match(input,LTE,FOLLOW_LTE_in_int_comparison602); 
 			    	        	PushFollow(FOLLOW_numeric_in_int_comparison606);
 			    	        	right6 = numeric();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	boolValue = ( left <= right6 );
 			    	        	DebugInfo( "LTE " + left + " " + right6 );
@@ -814,7 +813,7 @@ namespace DriveSupport
 			    	{
 			    		PushFollow(FOLLOW_subExpr_in_expr638);
 			    		e1 = subExpr();
-			    		state.followingStackPointer--;
+			    		state._fsp--;
 
 			    		// The first operand seeds the result, and later operands fold into it in
 			    		// order.
@@ -846,7 +845,7 @@ namespace DriveSupport
 			    			    	Match(input,LOGICAL_OR,FOLLOW_LOGICAL_OR_in_expr651); 
 			    			    	PushFollow(FOLLOW_subExpr_in_expr655);
 			    			    	e2 = subExpr();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// Non-short-circuit combine. The operand has already been
 			    			    	// evaluated because it had to be parsed.
@@ -860,7 +859,7 @@ namespace DriveSupport
 			    			    	Match(input,LOGICAL_AND,FOLLOW_LOGICAL_AND_in_expr669); 
 			    			    	PushFollow(FOLLOW_subExpr_in_expr673);
 			    			    	e2 = subExpr();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	result &= e2;
 			    			    
@@ -958,7 +957,7 @@ namespace DriveSupport
 			            	Match(input,LPAREN,FOLLOW_LPAREN_in_subExpr715); 
 			            	PushFollow(FOLLOW_expr_in_subExpr719);
 			            	expr7 = expr();
-			            	state.followingStackPointer--;
+			            	state._fsp--;
 
 			            	Match(input,RPAREN,FOLLOW_RPAREN_in_subExpr721); 
 			            	result = expr7;
@@ -970,7 +969,7 @@ namespace DriveSupport
 			            {
 			            	PushFollow(FOLLOW_int_comparison_in_subExpr735);
 			            	int_comparison8 = int_comparison();
-			            	state.followingStackPointer--;
+			            	state._fsp--;
 
 			            	result = int_comparison8;
 			            	DebugInfo( "int comp " + int_comparison8 );
@@ -998,7 +997,7 @@ namespace DriveSupport
 			            {
 			            	PushFollow(FOLLOW_isKw_in_subExpr776);
 			            	isKw9 = isKw();
-			            	state.followingStackPointer--;
+			            	state._fsp--;
 
 			            	result = isKw9;
 			            	DebugInfo( "is kW " + isKw9 );
@@ -1040,7 +1039,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_or_in_numeric800);
 			    	v = numeric_or();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	DebugInfo( "numeric " + v );
@@ -1080,7 +1079,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_xor_in_numeric_or822);
 			    	v = numeric_xor();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	// DriveSupport\ServiceParamItemAntlr.g:183:14: ( BITWISE_OR e= numeric_xor )*
@@ -1103,7 +1102,7 @@ namespace DriveSupport
 			    			    	Match(input,BITWISE_OR,FOLLOW_BITWISE_OR_in_numeric_or830); 
 			    			    	PushFollow(FOLLOW_numeric_xor_in_numeric_or834);
 			    			    	e = numeric_xor();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// ^ binds tighter than |, so "4 | 1 ^ 3" is 4 | (1 ^ 3), which
 			    			    	// is 4 | 2 = 6.
@@ -1157,7 +1156,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_and_in_numeric_xor863);
 			    	v = numeric_and();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	// DriveSupport\ServiceParamItemAntlr.g:189:6: ( XOR e= numeric_and )*
@@ -1180,7 +1179,7 @@ namespace DriveSupport
 			    			    	Match(input,XOR,FOLLOW_XOR_in_numeric_xor869); 
 			    			    	PushFollow(FOLLOW_numeric_and_in_numeric_xor873);
 			    			    	e = numeric_and();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// & binds tighter than ^, so "6 ^ 3 & 1" is 6 ^ (3 & 1), which
 			    			    	// is 6 ^ 1 = 7.
@@ -1234,7 +1233,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_shift_in_numeric_and900);
 			    	v = numeric_shift();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	DebugInfo( "num and " + value );
@@ -1258,7 +1257,7 @@ namespace DriveSupport
 			    			    	Match(input,BITWISE_AND,FOLLOW_BITWISE_AND_in_numeric_and907); 
 			    			    	PushFollow(FOLLOW_numeric_shift_in_numeric_and911);
 			    			    	e = numeric_shift();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// Shift and + bind tighter than &, so "12 & 2 + 8" is 12 & 10
 			    			    	// = 8.
@@ -1310,7 +1309,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift936);
 			    	v = numeric_add_sub();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	// At most one shift is taken, because this part is optional, not a loop. In "1
@@ -1335,7 +1334,7 @@ namespace DriveSupport
 			    	        	Match(input,SHIFT_LEFT,FOLLOW_SHIFT_LEFT_in_numeric_shift942); 
 			    	        	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift946);
 			    	        	e = numeric_add_sub();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	// + binds tighter than the shift, so "1 + 2 << 3" is 3 << 3 = 24.
 			    	        	// C# masks an int shift count to its low five bits, so "1 << 33"
@@ -1350,7 +1349,7 @@ namespace DriveSupport
 			    	        	Match(input,SHIFT_RIGHT,FOLLOW_SHIFT_RIGHT_in_numeric_shift958); 
 			    	        	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift962);
 			    	        	e = numeric_add_sub();
-			    	        	state.followingStackPointer--;
+			    	        	state._fsp--;
 
 			    	        	// Arithmetic shift: the sign bit is copied, so "0 - 8 >> 1" is -8
 			    	        	// >> 1 = -4. The shift count is masked as for left shifts.
@@ -1398,7 +1397,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub992);
 			    	v = numeric_mult_div();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	value = v;
 			    	// DriveSupport\ServiceParamItemAntlr.g:216:3: ( ADD e= numeric_mult_div | SUBTRACT e= numeric_mult_div )*
@@ -1425,7 +1424,7 @@ namespace DriveSupport
 			    			    	Match(input,ADD,FOLLOW_ADD_in_numeric_add_sub998); 
 			    			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1002);
 			    			    	e = numeric_mult_div();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// Operands combine left to right, so "10 - 3 - 2" is 5, not 9.
 			    			    	value += e;
@@ -1439,7 +1438,7 @@ namespace DriveSupport
 			    			    	Match(input,SUBTRACT,FOLLOW_SUBTRACT_in_numeric_add_sub1011); 
 			    			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub1015);
 			    			    	e = numeric_mult_div();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	value -= e;
 			    			    	DebugInfo( "num sub " + value + " (" + v + " - " + e + ")" );
@@ -1491,7 +1490,7 @@ namespace DriveSupport
 			    {
 			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1045);
 			    	v = numericAtom();
-			    	state.followingStackPointer--;
+			    	state._fsp--;
 
 			    	// The first atom seeds the value, and each later operator applies to the
 			    	// running result.
@@ -1528,7 +1527,7 @@ namespace DriveSupport
 			    			    	Match(input,MULTIPLY,FOLLOW_MULTIPLY_in_numeric_mult_div1051); 
 			    			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1055);
 			    			    	e = numericAtom();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// Left to right with integer results, so "2 * 3 / 4" is 6 / 4
 			    			    	// = 1, while "2 / 4 * 3" is 0 * 3 = 0.
@@ -1543,7 +1542,7 @@ namespace DriveSupport
 			    			    	Match(input,DIVIDE,FOLLOW_DIVIDE_in_numeric_mult_div1064); 
 			    			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1068);
 			    			    	e = numericAtom();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// Integer division truncates toward zero, so "7 / 2" is 3 and
 			    			    	// "0 - 7 / 2" is 0 - 3 = -3. A zero divisor throws
@@ -1560,7 +1559,7 @@ namespace DriveSupport
 			    			    	Match(input,MODULUS,FOLLOW_MODULUS_in_numeric_mult_div1077); 
 			    			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div1081);
 			    			    	e = numericAtom();
-			    			    	state.followingStackPointer--;
+			    			    	state._fsp--;
 
 			    			    	// The remainder takes the dividend's sign, so "7 % 3" is 1. A
 			    			    	// zero divisor throws just as it does for division.
@@ -1671,7 +1670,7 @@ namespace DriveSupport
 			            {
 			            	PushFollow(FOLLOW_driveCode_in_numericAtom1138);
 			            	driveCode10 = driveCode();
-			            	state.followingStackPointer--;
+			            	state._fsp--;
 
 			            	value = driveCode10;
 			            

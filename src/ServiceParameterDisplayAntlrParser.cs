@@ -5,7 +5,6 @@ namespace DriveSupport	// ANTLR Generated Namespace
 	using Antlr.Runtime;
 	using IList 		= System.Collections.IList;
 	using ArrayList 	= System.Collections.ArrayList;
-	using Stack 		= Antlr.Runtime.Collections.StackList;
 	using Antlr.Runtime.Tree;
 	using CommonTreeAdaptor = Antlr.Runtime.Tree.CommonTreeAdaptor;
 	using TreeAdaptor		= Antlr.Runtime.Tree.ITreeAdaptor;
@@ -124,11 +123,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     /// Result of the start rule. The value is boxed into an object, so a caller reads it as an int
     /// after unboxing.
     /// </summary>
-    public class output_return : ParserRuleReturnScope
+    public class output_return : ParserRuleReturnScope<IToken>
     {
         public object o;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -155,11 +154,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:50:5: ( numeric )
             // ServiceParameterDisplayAntlr.g:50:7: numeric
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_in_output309);
             	numeric1 = numeric();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric1.Tree);
             	// numeric1 is never null after a normal return, because every rule always returns
@@ -192,11 +191,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "output"
 
-    public class numeric_return : ParserRuleReturnScope
+    public class numeric_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -221,11 +220,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:56:5: ( numeric_or )
             // ServiceParameterDisplayAntlr.g:56:7: numeric_or
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_or_in_numeric329);
             	numeric_or2 = numeric_or();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_or2.Tree);
             	retval.value = (numeric_or2 != null) ? numeric_or2.value : default(int);
@@ -253,11 +252,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric"
 
-    public class numeric_or_return : ParserRuleReturnScope
+    public class numeric_or_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -285,11 +284,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:62:5: ( numeric_xor ( BITWISE_OR numeric_xor )* )
             // ServiceParameterDisplayAntlr.g:62:7: numeric_xor ( BITWISE_OR numeric_xor )*
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_xor_in_numeric_or351);
             	numeric_xor3 = numeric_xor();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_xor3.Tree);
             	retval.value = (numeric_xor3 != null) ? numeric_xor3.value : default(int);
@@ -318,7 +317,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numeric_xor_in_numeric_or363);
             			    	numeric_xor5 = numeric_xor();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numeric_xor5.Tree);
             			    	retval.value |= (numeric_xor5 != null) ? numeric_xor5.value : default(int);
@@ -359,11 +358,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_or"
 
-    public class numeric_xor_return : ParserRuleReturnScope
+    public class numeric_xor_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -391,11 +390,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:68:5: ( numeric_and ( XOR numeric_and )* )
             // ServiceParameterDisplayAntlr.g:68:7: numeric_and ( XOR numeric_and )*
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_and_in_numeric_xor392);
             	numeric_and6 = numeric_and();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_and6.Tree);
             	retval.value = (numeric_and6 != null) ? numeric_and6.value : default(int);
@@ -422,7 +421,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numeric_and_in_numeric_xor402);
             			    	numeric_and8 = numeric_and();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numeric_and8.Tree);
             			    	// Applied cumulatively, so 7 ^ 1 ^ 2 = (7 ^ 1) ^ 2 = 6 ^ 2 = 4.
@@ -462,11 +461,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_xor"
 
-    public class numeric_and_return : ParserRuleReturnScope
+    public class numeric_and_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -494,11 +493,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:74:5: ( numeric_shift ( BITWISE_AND numeric_shift )* )
             // ServiceParameterDisplayAntlr.g:74:7: numeric_shift ( BITWISE_AND numeric_shift )*
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_shift_in_numeric_and429);
             	numeric_shift9 = numeric_shift();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_shift9.Tree);
             	retval.value = (numeric_shift9 != null) ? numeric_shift9.value : default(int);
@@ -526,7 +525,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numeric_shift_in_numeric_and440);
             			    	numeric_shift11 = numeric_shift();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numeric_shift11.Tree);
             			    	// A 0 operand clears the whole running value, so a failed operand
@@ -567,11 +566,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_and"
 
-    public class numeric_shift_return : ParserRuleReturnScope
+    public class numeric_shift_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -603,11 +602,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:81:5: ( numeric_add_sub ( SHIFT_LEFT numeric_add_sub | SHIFT_RIGHT numeric_add_sub )? )
             // ServiceParameterDisplayAntlr.g:81:7: numeric_add_sub ( SHIFT_LEFT numeric_add_sub | SHIFT_RIGHT numeric_add_sub )?
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift465);
             	numeric_add_sub14 = numeric_add_sub();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_add_sub14.Tree);
             	retval.value = (numeric_add_sub14 != null) ? numeric_add_sub14.value : default(int);
@@ -634,7 +633,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             	        	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift475);
             	        	numeric_add_sub15 = numeric_add_sub();
-            	        	state.followingStackPointer--;
+            	        	state._fsp--;
 
             	        	adaptor.AddChild(root_0, numeric_add_sub15.Tree);
             	        	// C# uses only the low 5 bits of an int shift count, so 1 << 33 gives
@@ -653,7 +652,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             	        	PushFollow(FOLLOW_numeric_add_sub_in_numeric_shift491);
             	        	numeric_add_sub16 = numeric_add_sub();
-            	        	state.followingStackPointer--;
+            	        	state._fsp--;
 
             	        	adaptor.AddChild(root_0, numeric_add_sub16.Tree);
             	        	// The right shift on int is arithmetic and keeps the sign, e.g. -8 >>
@@ -689,11 +688,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_shift"
 
-    public class numeric_add_sub_return : ParserRuleReturnScope
+    public class numeric_add_sub_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -725,11 +724,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:91:5: ( numeric_mult_div ( ADD numeric_mult_div | SUBTRACT numeric_mult_div )* )
             // ServiceParameterDisplayAntlr.g:91:7: numeric_mult_div ( ADD numeric_mult_div | SUBTRACT numeric_mult_div )*
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub521);
             	numeric_mult_div17 = numeric_mult_div();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numeric_mult_div17.Tree);
             	retval.value = (numeric_mult_div17 != null) ? numeric_mult_div17.value : default(int);
@@ -760,7 +759,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub531);
             			    	numeric_mult_div19 = numeric_mult_div();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numeric_mult_div19.Tree);
             			    	// This is plain int arithmetic. In the default unchecked context,
@@ -780,7 +779,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numeric_mult_div_in_numeric_add_sub544);
             			    	numeric_mult_div21 = numeric_mult_div();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numeric_mult_div21.Tree);
             			    	retval.value -= (numeric_mult_div21 != null) ? numeric_mult_div21.value : default(int);
@@ -819,11 +818,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_add_sub"
 
-    public class numeric_mult_div_return : ParserRuleReturnScope
+    public class numeric_mult_div_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -859,11 +858,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:102:5: ( numericAtom ( MULTIPLY numericAtom | DIVIDE numericAtom | MODULUS numericAtom )* )
             // ServiceParameterDisplayAntlr.g:102:7: numericAtom ( MULTIPLY numericAtom | DIVIDE numericAtom | MODULUS numericAtom )*
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div574);
             	numericAtom22 = numericAtom();
-            	state.followingStackPointer--;
+            	state._fsp--;
 
             	adaptor.AddChild(root_0, numericAtom22.Tree);
             	retval.value = ((numericAtom22 != null) ? numericAtom22.value : default(int));
@@ -904,7 +903,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div584);
             			    	numericAtom24 = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numericAtom24.Tree);
             			    	retval.value *= (numericAtom24 != null) ? numericAtom24.value : default(int);
@@ -921,7 +920,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div597);
             			    	numericAtom26 = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numericAtom26.Tree);
             			    	// Integer division truncates toward zero, e.g. 7 / 2 = 3 and -7 /
@@ -942,7 +941,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
             			    	PushFollow(FOLLOW_numericAtom_in_numeric_mult_div610);
             			    	numericAtom28 = numericAtom();
-            			    	state.followingStackPointer--;
+            			    	state._fsp--;
 
             			    	adaptor.AddChild(root_0, numericAtom28.Tree);
             			    	// The remainder takes the sign of the dividend, e.g. -7 % 2 = -1
@@ -983,11 +982,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numeric_mult_div"
 
-    public class numericAtom_return : ParserRuleReturnScope
+    public class numericAtom_return : ParserRuleReturnScope<IToken>
     {
         public int value;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -1087,7 +1086,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 1 :
                     // ServiceParameterDisplayAntlr.g:117:5: INT
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	INT29=(IToken)Match(input,INT,FOLLOW_INT_in_numericAtom646); 
                     		INT29_tree = (object)adaptor.Create(INT29);
@@ -1105,7 +1104,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 2 :
                     // ServiceParameterDisplayAntlr.g:119:7: HEX
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	HEX30=(IToken)Match(input,HEX,FOLLOW_HEX_in_numericAtom656); 
                     		HEX30_tree = (object)adaptor.Create(HEX30);
@@ -1121,7 +1120,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 3 :
                     // ServiceParameterDisplayAntlr.g:121:7: 'CURRENT' LPAREN INT RPAREN
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	// Token type 33 is 'CURRENT' in tokenNames.
                     	string_literal31=(IToken)Match(input,33,FOLLOW_33_in_numericAtom663); 
@@ -1151,7 +1150,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 4 :
                     // ServiceParameterDisplayAntlr.g:123:7: 'ABS' LPAREN numeric RPAREN
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	// Token type 34 is 'ABS' in tokenNames. Its argument is a full expression,
                     	// so ABS(3 - 5) works.
@@ -1165,7 +1164,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
                     	PushFollow(FOLLOW_numeric_in_numericAtom684);
                     	numeric37 = numeric();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	adaptor.AddChild(root_0, numeric37.Tree);
                     	RPAREN38=(IToken)Match(input,RPAREN,FOLLOW_RPAREN_in_numericAtom686); 
@@ -1182,13 +1181,13 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 5 :
                     // ServiceParameterDisplayAntlr.g:125:7: driveCode
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	// DRIVE_CODE is parsed through its own rule, which reads the code from the
                     	// evaluator.
                     	PushFollow(FOLLOW_driveCode_in_numericAtom697);
                     	driveCode39 = driveCode();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	adaptor.AddChild(root_0, driveCode39.Tree);
                     	retval.value = (driveCode39 != null) ? driveCode39.code : default(int);
@@ -1197,7 +1196,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 6 :
                     // ServiceParameterDisplayAntlr.g:126:7: LPAREN numeric RPAREN
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	// The brackets are matched but not added to the tree. Only the inner
                     	// expression's subtree is kept, and its value passes through unchanged,
@@ -1205,7 +1204,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                     	LPAREN40=(IToken)Match(input,LPAREN,FOLLOW_LPAREN_in_numericAtom706); 
                     	PushFollow(FOLLOW_numeric_in_numericAtom711);
                     	numeric41 = numeric();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	adaptor.AddChild(root_0, numeric41.Tree);
                     	RPAREN42=(IToken)Match(input,RPAREN,FOLLOW_RPAREN_in_numericAtom713); 
@@ -1217,7 +1216,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
                 case 7 :
                     // ServiceParameterDisplayAntlr.g:127:7: STRING
                     {
-                    	root_0 = (object)adaptor.GetNilNode();
+                    	root_0 = (object)adaptor.Nil();
 
                     	// A STRING token is accepted but never assigned a value, so it always
                     	// counts as 0 in the surrounding expression. For example, "x" + 5 gives 5.
@@ -1251,11 +1250,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "numericAtom"
 
-    public class driveCode_return : ParserRuleReturnScope
+    public class driveCode_return : ParserRuleReturnScope<IToken>
     {
         public int code;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -1280,7 +1279,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:134:5: ( 'DRIVE_CODE' )
             // ServiceParameterDisplayAntlr.g:134:7: 'DRIVE_CODE'
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	string_literal44=(IToken)Match(input,35,FOLLOW_35_in_driveCode748); 
             		string_literal44_tree = (object)adaptor.Create(string_literal44);
@@ -1311,11 +1310,11 @@ public class ServiceParameterDisplayAntlrParser : Parser
     }
     // $ANTLR end "driveCode"
 
-    public class isKw_return : ParserRuleReturnScope
+    public class isKw_return : ParserRuleReturnScope<IToken>
     {
         public bool b;
         private object tree;
-        public override object Tree
+        public object Tree
         {
         	get { return tree; }
         	set { tree = (object) value; }
@@ -1340,7 +1339,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
             // ServiceParameterDisplayAntlr.g:139:5: ( 'IS_KW' )
             // ServiceParameterDisplayAntlr.g:139:7: 'IS_KW'
             {
-            	root_0 = (object)adaptor.GetNilNode();
+            	root_0 = (object)adaptor.Nil();
 
             	string_literal45=(IToken)Match(input,36,FOLLOW_36_in_isKw769); 
             		string_literal45_tree = (object)adaptor.Create(string_literal45);

@@ -1454,3 +1454,71 @@ public class driveCodeType {
         }
     }
 }
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class plcRegisterEntry {
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int address { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int maximum { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int minimum { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool isData { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool writeable { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool readable { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool showAsPercentage { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool showAsSpeed { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string description { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string tooltips { get; set; }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int resolution { get; set; }
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class filterValue {
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class interpolationValue {
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class readModbusValue {
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class writeModbusValue {
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+public class plcLookUpTableValue {
+}
