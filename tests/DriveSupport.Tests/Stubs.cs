@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using DriveSupport;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DriveSupport.Tests
+{
+    /// <summary>
+    /// The host's part around the library: paths of the repository, the stand-ins it starts, the
+    /// Notification hooks and a progress sink.
+    /// </summary>
+    public static class Host
+    {
+        public static string Repository
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+                return dir;
+            }
+        }
+
+        public static string FormatString(string key, object[] args)
+        {
+            switch (key)
+            {
+                case "DriveMonitorDigitalParamIndex": return "13";
+                case "DriveDescriptionCode": return string.Format("0x{0:X4}", args);
+                case "companyNameInSavedFiles": return "DemoCompany";
+                case "e3MinimumVersion": return "300";
+                case "downloadHVACToP2": return "False";
+            }
+            return key + (args.Length > 0 ? " " + string.Join(" ", args) : "");
+        }
+
+        /// <summary>
+        /// A DriveSupport set up as a host sets it up, with its own application folder.
+        /// </summary>
+        public static DriveSupport NewDriveSupport(out string appName)
+        {
+            Notification.FormatString = FormatString;
+            Notification.ShowNotification = (message, title, buttons) => true;
+            DriveSupport support = new DriveSupport();
+            appName = "DriveSupportTests-" + Guid.NewGuid().ToString("N");
+            support.AppName = appName;
+            support.FirmwareBadge = 0x100;
+            support.FirmwareManf = "DEMO";
+            return support;
+        }
+
+        public static string AppFolder(string appName)
+        {
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appName);
+        }
+
+        public static Process Start(string exe, string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", exe + " " + arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            Process p = Process.Start(info);
+            p.OutputDataReceived += (s, e) => { };
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            return p;
+        }
+
+        public static void WaitForPort(int port)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (TcpClient c = new TcpClient("127.0.0.1", port)) return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            throw new TimeoutException("nothing listens on port " + port);
+        }
+    }
+
+    public class Progress : IProgressFeedback
+    {
+        public int Minimum { set { } }
+        public int Maximum { set { } }
+        public int Current { get; set; }
+        public string Message { set { } }
+        public string Title { set { } }
+        public bool Cancel { get { return false; } }
+        public bool IsEnabled { get; set; }
+        public bool HideProgressBar { set { } }
+    }
+
+    /// <summary>
+    /// The download service stand-in on a port of this machine.
+    /// </summary>
+    public class DownloadServiceFixture : IDisposable
+    {
+        public const int PORT = 18731;
+        private readonly Process service;
+        public readonly string PublicKey;
+
+        public DownloadServiceFixture()
+        {
+            string key = Path.Combine(Path.GetTempPath(), "download-service-key-" + Guid.NewGuid().ToString("N") + ".xml");
+            service = Host.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DownloadService.exe"),
+                "--port " + PORT + " --folder " + Path.Combine(Host.Repository, "stubs", "DownloadService", "files") + " --key " + key);
+            Host.WaitForPort(PORT);
+            // the host's configuration names the service's address
+            global::DriveSupport.Properties.Settings.Default["DriveSupport_serviceDownloads_DownloadService"] = "http://127.0.0.1:" + PORT + "/DownloadService.asmx";
+            PublicKey = File.ReadAllText(key + ".pub");
+        }
+
+        public void Dispose()
+        {
+            service.Kill();
+            service.WaitForExit();
+        }
+    }
+}
