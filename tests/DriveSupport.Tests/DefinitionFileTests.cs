@@ -57,15 +57,15 @@ namespace DriveSupport.Tests
             Assert.Null(support.GetDriveTypeBaseOnCode(0x1160, out hasSubCode, out errorCode));
             Assert.Equal(1, errorCode);
             Assert.Equal("P2", support.GetCommsTypeBaseOnCode(0x1150));
-            Assert.Equal("E3", support.GetCommsTypeBaseOnCode(0x0305));
-            Assert.Equal(0x0305, support.GetDriveCodeBasedOnName("Demo E3"));
+            Assert.Equal("E3", support.GetCommsTypeBaseOnCode(0x0003));
+            Assert.Equal(0x0003, support.GetDriveCodeBasedOnName("Demo E3"));
 
             DriveDefinition p2 = support.GetSupportedDriveList().First(d => d.driveID == "Demo P2");
             Assert.Equal("Demo P2 driveSizeName 2 230V 0.75newDrivePowerUnitKw ", support.DriveDescription(0x2203, PowerType.kW, p2));
             Assert.Equal("ERROR", support.DriveDescription(0x9999, PowerType.kW, p2));
             Assert.True(support.SupportToChangeDriveUnit(0x1150, 120));
             Assert.False(support.SupportToChangeDriveUnit(0x1150, 110));
-            Assert.NotNull(support.GetServiceParamDefinition(0x0305, 310));
+            Assert.NotNull(support.GetServiceParamDefinition(0x0003, 310));
             Assert.Null(support.GetServiceParamDefinition(0x1150, 120));
 
             bool io, dsp;

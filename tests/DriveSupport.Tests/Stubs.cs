@@ -50,6 +50,8 @@ namespace DriveSupport.Tests
             appName = "DriveSupportTests-" + Guid.NewGuid().ToString("N");
             support.AppName = appName;
             support.FirmwareBadge = 0x100;
+            support.FirmwareBadgeE2Min = 1;
+            support.FirmwareBadgeE2Max = 5;
             support.FirmwareManf = "DEMO";
             return support;
         }
@@ -125,6 +127,42 @@ namespace DriveSupport.Tests
         {
             service.Kill();
             service.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// The drive stand-in on a pseudo-terminal (stubs/drive/drive.py).
+    /// </summary>
+    public class DriveStandIn : IDisposable
+    {
+        private readonly Process process;
+        public readonly string Port;
+
+        public DriveStandIn(params string[] arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Host.Repository, "stubs", "drive", "drive.py") + " " + string.Join(" ", arguments));
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            process = Process.Start(info);
+            Port = process.StandardOutput.ReadLine();
+        }
+
+        /// <summary>
+        /// Changes a parameter in the drive, as its keypad would.
+        /// </summary>
+        public void Set(int address, int group, int param, int value)
+        {
+            process.StandardInput.WriteLine("set {0} {1} {2} {3}", address, group, param, value);
+            process.StandardInput.Flush();
+            process.StandardOutput.ReadLine();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Flush();
+            if (!process.WaitForExit(5000)) process.Kill();
         }
     }
 }

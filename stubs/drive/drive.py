@@ -1,0 +1,276 @@
+#!/usr/bin/env python3
+"""Stand-in for motor drives on a serial line.
+
+It opens a pseudo-terminal, prints its path (and links it at --link when given), and answers the
+ASCII frames the library sends (see the drive protocol notes), as one or more drives of the sample
+definitions in stubs/DownloadService/files. Each drive keeps its own parameter image and changes it
+as it is written; nothing is canned. On the wired framing it sends a sync frame every
+SYNC_PERIOD seconds and puts a reply straight after the next sync; on the Bluetooth framing it
+answers after a short pause.
+
+    python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--bluetooth] [--link /dev/ttyUSB0]
+
+A line "set ADDRESS GROUP PARAM VALUE" on standard input changes a parameter as the keypad would;
+"quit" ends the stand-in.
+"""
+import argparse
+import os
+import select
+import sys
+import termios
+import time
+import tty
+import xml.etree.ElementTree as ET
+
+HERE = os.path.dirname(os.path.abspath(__file__))
+FILES = os.path.join(HERE, "..", "DownloadService", "files")
+NS = {"d": "http://www.elrivia.co.uk/DriveDefinition.xsd", "m": "http://www.drivemaker.example/DriveDefinition.xsd"}
+SYNC = b"#2F00000000000047\r"
+SYNC_PERIOD = 0.015
+CR = 0x0D
+
+# flag of a command -> flag of its reply
+FLAGS = {ord("("): ")", ord("$"): "%", ord("+"): ","}
+
+# drive kinds: definition file, ID reply (V1, V2), drive code, firmware x 100, name
+KINDS = {
+    "p2": ("DemoP2_01_S1150.ddfs", (0x11, 0x50), 0x2203, 120, "DEMO P2"),
+    "e3": ("DemoE3_01_S0003.ddfs", (0x03, 0x01), 0x3203, 310, "DEMO E3"),
+}
+
+BULK_SIZE = 303
+VISIBILITY_START = 256
+NAME_START = 280
+
+
+def checksum(text):
+    return "%02X" % (~sum(text.encode("latin-1")) & 0xFF)
+
+
+def first_int(text, default=0):
+    """The value of a definition's default: a number, or the first number of a script."""
+    digits = ""
+    for ch in text or "":
+        if ch.isdigit() or (ch == "-" and not digits):
+            digits += ch
+        elif digits:
+            break
+    try:
+        return int(digits)
+    except ValueError:
+        return default
+
+
+class Drive:
+    def __init__(self, address, kind):
+        self.address = address
+        self.kind = kind
+        definition, self.id_reply, self.drive_code, self.io_version, self.name = KINDS[kind]
+        self.io_checksum = 0x1A2B
+        self.power_version = 100
+        self.power_checksum = 0x0C0D
+        self.power_unit = 0
+        self.rating = 75
+        self.plc_id = 0
+        self.status = 0          # 0 stopped, 1 running, 2 tripped
+        self.error = 0
+        self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
+        root = ET.parse(os.path.join(FILES, definition)).getroot()
+        for group in root.find("d:paramSet", NS).findall("d:groups", NS):
+            number = int(group.get("groupNumber"))
+            for item in group:
+                param = int(item.get("paramNumber"))
+                value = self.default(item)
+                if item.get("isAddressParam") == "true":
+                    value = address
+                ranges = item.find("m:validRanges", NS)
+                low, high = 0, 0xFFFF
+                if ranges is not None and ".." in ranges.text:
+                    section = ranges.text.split("{")[-1].split(";")[0]
+                    low, high = [first_int(x) for x in section.split("..")[:2]]
+                self.params[(number, param)] = [value, low, high, int(item.get("bulkTransferIndex", "0"))]
+
+    @staticmethod
+    def default(item):
+        """A parameter's default; a composite packs its components' defaults at their bit shifts."""
+        components = item.findall("d:components", NS)
+        if components:
+            return sum(Drive.default(c[0]) << int(c.find("d:bitShift", NS).text) for c in components)
+        default = item.find("m:defaultValue", NS)
+        if default is None:
+            default = item.find("d:defaultValue", NS)
+        return first_int(default.text if default is not None else "0")
+
+    def image(self):
+        """The bulk image: parameters at their index, visibility words, name, closing check word."""
+        words = [0] * BULK_SIZE
+        for value, low, high, index in self.params.values():
+            if 0 < index < VISIBILITY_START:
+                words[index] = value & 0xFFFF
+        for i in range(0, min(len(self.name), 30), 2):
+            pair = self.name[i:i + 2].ljust(2, "\0")
+            words[NAME_START + i // 2] = (ord(pair[0]) << 8) + ord(pair[1])
+        words[BULK_SIZE - 1] = ~sum(words[:BULK_SIZE - 1]) & 0xFFFF
+        return words
+
+    def set(self, group, param, value):
+        entry = self.params[(group, param)]
+        entry[0] = value & 0xFFFF
+
+    def answer(self, cmd, fields):
+        """The reply body after address and command, or ('error', code)."""
+        f = [int(fields[i:i + 2], 16) for i in range(0, len(fields), 2)]
+        if cmd == 0x00:
+            return fields[:6] + "%02X%02X" % self.id_reply
+        if cmd == 0x05:
+            return "%02X%02X" % ([0, 1, 2][self.status], self.error)
+        if cmd == 0x20 and self.kind == "p2":
+            return "%04X%04X%04X%04X%04X%04X%02X%04X" % (self.drive_code, self.id_reply[0] << 8 | self.id_reply[1], self.io_version,
+                                                         self.io_checksum, self.power_version, self.power_checksum,
+                                                         self.power_unit, self.rating)
+        if cmd == 0x10 and self.kind == "e3":
+            return "%04X%04X%04X%04X%04X%04X" % (self.drive_code | (0x10 if self.power_unit else 0), self.rating, self.io_version,
+                                                 self.io_checksum, self.power_version, self.power_checksum)
+        if cmd == 0x27:
+            index = f[0]
+            if index in (253, 254):
+                text = self.name[(index - 253) * 16:(index - 252) * 16].ljust(16, "\0")
+                return "%02X" % index + "".join("%02X" % ord(c) for c in text)
+            if index == 255:
+                return "%02X" % index + "%04X" * 8 % (self.drive_code, self.id_reply[0] << 8 | self.id_reply[1], self.io_version,
+                                                      self.io_checksum, self.power_version, self.power_checksum,
+                                                      self.power_unit, self.plc_id)
+            if index >= 100:
+                return ("error", 20)
+            words = self.image()[index * 8:index * 8 + 8]
+            return "%02X" % index + "".join("%04X" % w for w in words.__add__([0] * (8 - len(words))))
+        if cmd == 0x07:
+            if self.kind == "e3":
+                group, param, sub = (0, f[1], f[2]) if f[0] == 0 else (1, f[0], f[1])
+            else:
+                group, param, sub = f[0], f[1], f[2]
+            entry = self.params.get((group, param))
+            if entry is None:
+                return ("error", 2)
+            return fields[:6] + "%04X%04X%04X%02X%02X" % (entry[0], entry[2] & 0xFFFF, entry[1] & 0xFFFF, 0, 0)
+        if cmd == 0x2D and f[0] == 0xFF:
+            return "FF" + "00" * 17
+        return ("error", 1)
+
+
+class Line:
+    """The serial line: frames in, replies out after the next sync (wired) or a pause (Bluetooth)."""
+
+    def __init__(self, drives, bluetooth):
+        self.drives = dict((d.address, d) for d in drives)
+        self.bluetooth = bluetooth
+        self.master, slave = os.openpty()
+        tty.setraw(slave)
+        tty.setraw(self.master)
+        self.path = os.ttyname(slave)
+        self.slave = slave
+        os.set_blocking(self.master, False)
+        self.buffer = b""
+        self.pending = []      # (not before, bytes)
+
+    def write(self, data):
+        """Writes to the line; what no program reads is dropped once the line's buffer is full."""
+        try:
+            os.write(self.master, data)
+        except BlockingIOError:
+            termios.tcflush(self.slave, termios.TCIFLUSH)
+
+    def frame(self, data):
+        flag = data[0]
+        if flag == ord("#"):
+            return
+        text = data[1:-1].decode("latin-1")
+        if flag not in FLAGS or len(text) < 6 or checksum(text[:-2]) != text[-2:]:
+            return
+        address, cmd, fields = int(text[0:2], 16), int(text[2:4], 16), text[4:-2]
+        drive = self.drives.get(address)
+        if drive is None:
+            return
+        body = drive.answer(cmd, fields)
+        if isinstance(body, tuple):
+            reply = "%02XFF%02X" % (address, body[1])
+        else:
+            reply = "%02X%02X" % (address, cmd) + body
+        out = (FLAGS[flag] + reply + checksum(reply) + "\r").encode("latin-1")
+        self.pending.append((time.time() + (0.03 if self.bluetooth else 0.003), out))
+
+    def receive(self, data):
+        self.buffer += data
+        while True:
+            starts = [i for i, b in enumerate(self.buffer) if b in FLAGS or b == ord("#")]
+            if not starts:
+                self.buffer = b""
+                return
+            self.buffer = self.buffer[starts[0]:]
+            end = self.buffer.find(b"\r")
+            if end < 0:
+                return
+            frame, self.buffer = self.buffer[:end + 1], self.buffer[end + 1:]
+            self.frame(frame)
+
+    def run(self, commands):
+        next_sync = time.time()
+        while True:
+            now = time.time()
+            if self.bluetooth:
+                ready = [p for p in self.pending if p[0] <= now]
+                for p in ready:
+                    self.write(p[1])
+                    self.pending.remove(p)
+            elif now >= next_sync:
+                out = SYNC
+                ready = [p for p in self.pending if p[0] <= now]
+                for p in ready:
+                    out += p[1]
+                    self.pending.remove(p)
+                self.write(out)
+                next_sync = now + SYNC_PERIOD
+            wait = max(0.0, min([next_sync - now] + [p[0] - now for p in self.pending]) if not self.bluetooth or self.pending else 0.05)
+            readable, _, _ = select.select([self.master] + ([commands] if commands else []), [], [], wait)
+            if self.master in readable:
+                try:
+                    self.receive(os.read(self.master, 4096))
+                except OSError:
+                    pass
+            if commands in readable:
+                line = commands.readline()
+                if not line:
+                    commands = None
+                    continue
+                if line.strip() == "quit":
+                    return
+                words = line.split()
+                if len(words) == 5 and words[0] == "set":
+                    self.drives[int(words[1])].set(int(words[2]), int(words[3]), int(words[4]))
+                    print("set", *words[1:], flush=True)
+
+
+def main():
+    parser = argparse.ArgumentParser(description="Stand-in for motor drives on a pseudo-terminal.")
+    parser.add_argument("--drive", action="append", default=[], help="ADDRESS:KIND, KIND p2 or e3")
+    parser.add_argument("--bluetooth", action="store_true", help="Bluetooth framing ($ and %%), no syncs")
+    parser.add_argument("--link", help="also reach the pseudo-terminal at this path")
+    args = parser.parse_args()
+    drives = [Drive(int(a), k) for a, k in (d.split(":") for d in args.drive)]
+    line = Line(drives, args.bluetooth)
+    path = line.path
+    if args.link:
+        if os.path.lexists(args.link):
+            os.remove(args.link)
+        os.symlink(line.path, args.link)
+        path = args.link
+    print(path, flush=True)
+    try:
+        line.run(sys.stdin)
+    finally:
+        if args.link and os.path.islink(args.link):
+            os.remove(args.link)
+
+
+if __name__ == "__main__":
+    main()
