@@ -80,9 +80,7 @@ class Drive:
             number = int(group.get("groupNumber"))
             for item in group:
                 param = int(item.get("paramNumber"))
-                value = self.default(item)
-                if item.get("isAddressParam") == "true":
-                    value = address
+                value = self.default(item, address)
                 ranges = item.find("m:validRanges", NS)
                 low, high = 0, 0xFFFF
                 if ranges is not None and ".." in ranges.text:
@@ -91,11 +89,14 @@ class Drive:
                 self.params[(number, param)] = [value, low, high, int(item.get("bulkTransferIndex", "0"))]
 
     @staticmethod
-    def default(item):
-        """A parameter's default; a composite packs its components' defaults at their bit shifts."""
+    def default(item, address):
+        """A parameter's default; a composite packs its components' defaults at their bit shifts.
+        The address parameter holds the drive's address."""
+        if item.get("isAddressParam") == "true":
+            return address
         components = item.findall("d:components", NS)
         if components:
-            return sum(Drive.default(c[0]) << int(c.find("d:bitShift", NS).text) for c in components)
+            return sum(Drive.default(c[0], address) << int(c.find("d:bitShift", NS).text) for c in components)
         default = item.find("m:defaultValue", NS)
         if default is None:
             default = item.find("d:defaultValue", NS)

@@ -41,7 +41,7 @@ namespace DriveSupport.Tests
                 Assert.Equal("60.0", p2.GetSingleParameter(1, 1).DisplayValue);
                 Assert.Equal("3\r\n1: Enabled", p2.GetSingleParameter(1, 5).DisplayValue);
                 Drive e3 = support.ReadFromDrive(3, new Progress(), true);
-                Assert.Equal(3, e3.GetSingleParameter(1, 3).InternalValue);
+                Assert.Equal(3, ((CompositeParameter)e3.GetSingleParameter(1, 3)).SubParams[0].InternalValue);
                 support.StopRealTimeMode();
             }
         }
