@@ -10,8 +10,9 @@ answers after a short pause.
 
     python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--bluetooth] [--link /dev/ttyUSB0]
 
-A line "set ADDRESS GROUP PARAM VALUE" on standard input changes a parameter as the keypad would;
-"quit" ends the stand-in.
+Lines on standard input act on a drive as its keypad or terminals would, each answered by one line:
+"set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped"; "get ADDRESS GROUP PARAM"
+and "unit ADDRESS" print a value. "quit" ends the stand-in.
 """
 import argparse
 import os
@@ -73,8 +74,13 @@ class Drive:
         self.rating = 75
         self.plc_id = 0
         self.status = 0          # 0 stopped, 1 running, 2 tripped
-        self.error = 0
+        self.error = 0           # trip code
+        self.control_mode = 0
+        self.upgrade_mode = 0
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
+        self.defaults = {}       # (group, param) -> factory default
+        self.user_defaults = None
+        self.incoming = None     # a bulk write in progress
         root = ET.parse(os.path.join(FILES, definition)).getroot()
         for group in root.find("d:paramSet", NS).findall("d:groups", NS):
             number = int(group.get("groupNumber"))
@@ -87,6 +93,7 @@ class Drive:
                     section = ranges.text.split("{")[-1].split(";")[0]
                     low, high = [first_int(x) for x in section.split("..")[:2]]
                 self.params[(number, param)] = [value, low, high, int(item.get("bulkTransferIndex", "0"))]
+                self.defaults[(number, param)] = value
 
     @staticmethod
     def default(item, address):
@@ -102,12 +109,12 @@ class Drive:
             default = item.find("d:defaultValue", NS)
         return first_int(default.text if default is not None else "0")
 
-    def image(self):
+    def image(self, values=None):
         """The bulk image: parameters at their index, visibility words, name, closing check word."""
         words = [0] * BULK_SIZE
-        for value, low, high, index in self.params.values():
+        for key, (value, low, high, index) in self.params.items():
             if 0 < index < VISIBILITY_START:
-                words[index] = value & 0xFFFF
+                words[index] = (values[key] if values else value) & 0xFFFF
         for i in range(0, min(len(self.name), 30), 2):
             pair = self.name[i:i + 2].ljust(2, "\0")
             words[NAME_START + i // 2] = (ord(pair[0]) << 8) + ord(pair[1])
@@ -118,6 +125,49 @@ class Drive:
         entry = self.params[(group, param)]
         entry[0] = value & 0xFFFF
 
+    def load(self, values):
+        for key, value in values.items():
+            self.params[key][0] = value
+
+    def write(self, group, param, sub, value):
+        """A parameter write (08/09): a parameter, or one of the drive's command addresses."""
+        if (group, param, sub) == (0, 0, 255):
+            if value == 0x1000:
+                self.user_defaults = dict((k, v[0]) for k, v in self.params.items())
+            elif value == 0x2000:
+                self.user_defaults = None
+            return True
+        if (group, param, sub) == (0, 255, 255):
+            return True
+        if (group, param, sub) == (0, 0, 20):
+            self.power_unit = value & 0xFF
+            return True
+        if (group, param, sub) == (6, 1, 0):
+            self.upgrade_mode = value
+            return True
+        if (group, param, sub) == (1, 12, 0):
+            self.control_mode = value
+            return True
+        if (group, param) not in self.params:
+            return False
+        self.set(group, param, value)
+        return True
+
+    def bulk_write(self, index, words):
+        """A bulk write (28): the header frame 255 (drive code, ID), then frames 0.. of the image."""
+        if index == 255:
+            self.incoming = [0] * (BULK_SIZE + 1) if words[0] == self.drive_code else None
+            return self.incoming is not None
+        if self.incoming is None:
+            return False
+        self.incoming[index * 8:index * 8 + 8] = words[:len(self.incoming[index * 8:index * 8 + 8])]
+        if index * 8 + 8 >= BULK_SIZE:
+            for key, entry in self.params.items():
+                if 0 < entry[3] < VISIBILITY_START:
+                    entry[0] = self.incoming[entry[3]]
+            self.incoming = None
+        return True
+
     def answer(self, cmd, fields):
         """The reply body after address and command, or ('error', code)."""
         f = [int(fields[i:i + 2], 16) for i in range(0, len(fields), 2)]
@@ -125,6 +175,38 @@ class Drive:
             return fields[:6] + "%02X%02X" % self.id_reply
         if cmd == 0x05:
             return "%02X%02X" % ([0, 1, 2][self.status], self.error)
+        if cmd in (0x01, 0x02, 0x03):
+            if cmd == 0x01 and self.status == 2:
+                return ("error", 3)
+            self.status = {0x01: 1, 0x02: 0, 0x03: 0}[cmd]
+            if cmd == 0x03:
+                self.error = 0
+            return ""
+        if cmd in (0x04, 0x2B, 0x19):
+            if self.status == 1:
+                return ("error", 4)
+            if cmd == 0x04:
+                if self.user_defaults is None:
+                    return ("error", 20)
+                self.load(self.user_defaults)
+            else:
+                self.load(self.defaults)
+            return ""
+        if cmd in (0x08, 0x09):
+            if self.kind == "e3":
+                group, param, sub = (0, f[1], f[2]) if f[0] == 0 else (1, f[0], f[1])
+            else:
+                group, param, sub = f[0], f[1], f[2]
+            if self.status == 1 and (group, param, sub) != (0, 0, 20):
+                return ("error", 4)
+            return fields[:6] if self.write(group, param, sub, (f[3] << 8) + f[4]) else ("error", 2)
+        if cmd == 0x28:
+            words = [(f[i] << 8) + f[i + 1] for i in range(1, len(f) - 1, 2)]
+            return "%02X" % f[0] if self.bulk_write(f[0], words) else ("error", 2)
+        if cmd in (0x21, 0x11):
+            bits = [0x00, 0x01, 0x02][self.status]
+            return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, 0, 0, self.control_mode, 0,
+                                                                     0, 0, 0, 0, 0)
         if cmd == 0x20 and self.kind == "p2":
             return "%04X%04X%04X%04X%04X%04X%02X%04X" % (self.drive_code, self.id_reply[0] << 8 | self.id_reply[1], self.io_version,
                                                          self.io_checksum, self.power_version, self.power_checksum,
@@ -142,9 +224,12 @@ class Drive:
                                                       self.io_checksum, self.power_version, self.power_checksum,
                                                       self.power_unit, self.plc_id)
             if index >= 100:
-                return ("error", 20)
+                if self.user_defaults is None:
+                    return ("error", 20)
+                words = self.image(self.user_defaults)[(index - 100) * 8:(index - 100) * 8 + 8]
+                return "%02X" % index + "".join("%04X" % w for w in words + [0] * (8 - len(words)))
             words = self.image()[index * 8:index * 8 + 8]
-            return "%02X" % index + "".join("%04X" % w for w in words.__add__([0] * (8 - len(words))))
+            return "%02X" % index + "".join("%04X" % w for w in words + [0] * (8 - len(words)))
         if cmd == 0x07:
             if self.kind == "e3":
                 group, param, sub = (0, f[1], f[2]) if f[0] == 0 else (1, f[0], f[1])
@@ -248,7 +333,13 @@ class Line:
                 words = line.split()
                 if len(words) == 5 and words[0] == "set":
                     self.drives[int(words[1])].set(int(words[2]), int(words[3]), int(words[4]))
-                    print("set", *words[1:], flush=True)
+                elif len(words) == 3 and words[0] == "status":
+                    self.drives[int(words[1])].status = ["stopped", "running", "tripped"].index(words[2])
+                elif len(words) == 4 and words[0] == "get":
+                    words.append(str(self.drives[int(words[1])].params[(int(words[2]), int(words[3]))][0]))
+                elif len(words) == 2 and words[0] == "unit":
+                    words.append(str(self.drives[int(words[1])].power_unit))
+                print(*words, flush=True)
 
 
 def main():

@@ -140,7 +140,9 @@ namespace DriveSupport.Tests
 
         public DriveStandIn(params string[] arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Host.Repository, "stubs", "drive", "drive.py") + " " + string.Join(" ", arguments));
+            // each stand-in has a path of its own, so nothing left from an earlier test reaches it
+            string link = Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N"));
+            ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Host.Repository, "stubs", "drive", "drive.py") + " --link " + link + " " + string.Join(" ", arguments));
             info.UseShellExecute = false;
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
@@ -153,16 +155,46 @@ namespace DriveSupport.Tests
         /// </summary>
         public void Set(int address, int group, int param, int value)
         {
-            process.StandardInput.WriteLine("set {0} {1} {2} {3}", address, group, param, value);
+            Command("set {0} {1} {2} {3}", address, group, param, value);
+        }
+
+        public int Get(int address, int group, int param)
+        {
+            string[] answer = Command("get {0} {1} {2}", address, group, param).Split(' ');
+            return int.Parse(answer[answer.Length - 1]);
+        }
+
+        /// <summary>
+        /// A line to the stand-in's keypad; its answer line.
+        /// </summary>
+        public string Command(string format, params object[] args)
+        {
+            process.StandardInput.WriteLine(format, args);
             process.StandardInput.Flush();
-            process.StandardOutput.ReadLine();
+            return process.StandardOutput.ReadLine();
         }
 
         public void Dispose()
         {
-            process.StandardInput.WriteLine("quit");
-            process.StandardInput.Flush();
+            if (!process.HasExited)
+            {
+                process.StandardInput.WriteLine("quit");
+                process.StandardInput.Flush();
+            }
             if (!process.WaitForExit(5000)) process.Kill();
+        }
+    }
+
+    public class Messages
+    {
+        /// <summary>
+        /// The notifications the library shows, in order.
+        /// </summary>
+        public static System.Collections.Generic.List<string> Capture()
+        {
+            System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+            Notification.ShowNotification = (message, title, buttons) => { shown.Add(message); return true; };
+            return shown;
         }
     }
 }
