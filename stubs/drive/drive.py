@@ -11,8 +11,9 @@ answers after a short pause.
     python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--bluetooth] [--link /dev/ttyUSB0]
 
 Lines on standard input act on a drive as its keypad or terminals would, each answered by one line:
-"set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped"; "get ADDRESS GROUP PARAM"
-and "unit ADDRESS" print a value. "quit" ends the stand-in.
+"set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped [TRIP CODE]"; "get ADDRESS
+GROUP PARAM", "unit ADDRESS" and "show ADDRESS" (status, speed reference, control mode) print values.
+"quit" ends the stand-in.
 """
 import argparse
 import os
@@ -77,6 +78,8 @@ class Drive:
         self.error = 0           # trip code
         self.control_mode = 0
         self.upgrade_mode = 0
+        self.speed_ref = 0       # signed, in the drive's speed units
+        self.terminals = 0
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
         self.defaults = {}       # (group, param) -> factory default
         self.user_defaults = None
@@ -120,6 +123,14 @@ class Drive:
             words[NAME_START + i // 2] = (ord(pair[0]) << 8) + ord(pair[1])
         words[BULK_SIZE - 1] = ~sum(words[:BULK_SIZE - 1]) & 0xFFFF
         return words
+
+    def registers(self):
+        """Status and control registers (21): status bits, trip, terminals, control word, control
+        mode, maximum speed, preset speed."""
+        bits = [0x00, 0x01, 0x02][self.status]
+        maximum = self.params.get((1, 1), [0])[0] * 6
+        return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, self.terminals, 0x0040, self.control_mode, 0,
+                                                                 maximum, 0, self.speed_ref & 0xFFFF, 0, 0)
 
     def set(self, group, param, value):
         entry = self.params[(group, param)]
@@ -177,7 +188,7 @@ class Drive:
             return "%02X%02X" % ([0, 1, 2][self.status], self.error)
         if cmd in (0x01, 0x02, 0x03):
             if cmd == 0x01 and self.status == 2:
-                return ("error", 3)
+                return ("error", 6)
             self.status = {0x01: 1, 0x02: 0, 0x03: 0}[cmd]
             if cmd == 0x03:
                 self.error = 0
@@ -203,10 +214,19 @@ class Drive:
         if cmd == 0x28:
             words = [(f[i] << 8) + f[i + 1] for i in range(1, len(f) - 1, 2)]
             return "%02X" % f[0] if self.bulk_write(f[0], words) else ("error", 2)
+        if cmd == 0x0A:
+            self.speed_ref = ((f[0] << 8) + f[1]) - (0x10000 if f[0] & 0x80 else 0)
+            return fields[:4]
+        if cmd == 0x25:
+            self.speed_ref = ((f[0] << 8) + f[1]) - (0x10000 if f[0] & 0x80 else 0)
+            return self.registers()
         if cmd in (0x21, 0x11):
-            bits = [0x00, 0x01, 0x02][self.status]
-            return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, 0, 0, self.control_mode, 0,
-                                                                     0, 0, 0, 0, 0)
+            return self.registers()
+        if cmd == 0x23:
+            running = self.status == 1
+            # speeds are kept as the monitor sends them (0.1 Hz x 6); the output frequency is in 0.1 Hz
+            return "%04X%04X%02X%02X%04X%04X%02X%02X%04X%04X" % (abs(self.speed_ref) // 6 if running else 0, self.speed_ref & 0xFFFF, 0, 0,
+                                                                (self.rating // 5) if running else 0, 0, 0, 0, 0, 0)
         if cmd == 0x20 and self.kind == "p2":
             return "%04X%04X%04X%04X%04X%04X%02X%04X" % (self.drive_code, self.id_reply[0] << 8 | self.id_reply[1], self.io_version,
                                                          self.io_checksum, self.power_version, self.power_checksum,
@@ -333,8 +353,13 @@ class Line:
                 words = line.split()
                 if len(words) == 5 and words[0] == "set":
                     self.drives[int(words[1])].set(int(words[2]), int(words[3]), int(words[4]))
-                elif len(words) == 3 and words[0] == "status":
-                    self.drives[int(words[1])].status = ["stopped", "running", "tripped"].index(words[2])
+                elif len(words) >= 3 and words[0] == "status":
+                    drive = self.drives[int(words[1])]
+                    drive.status = ["stopped", "running", "tripped"].index(words[2])
+                    drive.error = int(words[3]) if len(words) > 3 else 0
+                elif len(words) == 2 and words[0] == "show":
+                    drive = self.drives[int(words[1])]
+                    words += ["status", str(drive.status), "speed", str(drive.speed_ref), "mode", str(drive.control_mode)]
                 elif len(words) == 4 and words[0] == "get":
                     words.append(str(self.drives[int(words[1])].params[(int(words[2]), int(words[3]))][0]))
                 elif len(words) == 2 and words[0] == "unit":
