@@ -80,6 +80,9 @@ class Drive:
         self.upgrade_mode = 0
         self.speed_ref = 0       # signed, in the drive's speed units
         self.terminals = 0
+        self.scope = [0] * 17    # the scope's trigger setting; byte 5 its state
+        self.buffers = None      # the captured samples of the four channels
+        self.time_tag = 0
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
         self.defaults = {}       # (group, param) -> factory default
         self.user_defaults = None
@@ -131,6 +134,43 @@ class Drive:
         maximum = self.params.get((1, 1), [0])[0] * 6
         return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, self.terminals, 0x0040, self.control_mode, 0,
                                                                  maximum, 0, self.speed_ref & 0xFFFF, 0, 0)
+
+    def channel(self, index):
+        """What a scope channel measures now: 1 output frequency (0.1 Hz), 2 output power (0.01 kW)."""
+        if self.status != 1:
+            return 0
+        frequency = abs(self.speed_ref) // 6
+        return {1: frequency, 2: self.rating * frequency // 500}.get(index, 0)
+
+    def scope_command(self, f):
+        """Scope (2D): sub 0 sets up, polls or resets the capture; sub 1..4 reads a block of a
+        channel's captured samples; sub FF reads the trigger setting."""
+        sub = f[0]
+        if sub == 0xFF:
+            return "FF" + "".join("%02X" % (b & 0xFF) for b in self.scope)
+        if 1 <= sub <= 4:
+            block = f[1]
+            if self.buffers is None or block > 63:
+                return ("error", 2)
+            return "%02X%02X" % (sub, block) + "".join("%04X" % (v & 0xFFFF) for v in self.buffers[sub - 1][block * 8:block * 8 + 8])
+        command, mode, slope, level = f[1], f[2], f[3], (f[4] << 8) + f[5]
+        channels = f[12:16]
+        if command == 0:
+            self.scope = [0] * 17
+            self.buffers = None
+        elif command == 1 and self.scope[5] == 0:
+            # arm: keep the setting, wait for the trigger
+            self.scope = [1, mode, slope, f[4], f[5], 0x02 | 0x20, f[6], f[7], f[8], f[9], f[11]] + channels + [0, 0]
+        if self.scope[5] & 0x02:
+            value = self.channel(self.scope[11])
+            if (value >= level) if self.scope[2] == 0 else (value <= level):
+                # triggered: the samples of each channel, as the drive recorded them
+                now = [self.channel(c) for c in self.scope[11:15]]
+                self.buffers = [[v + i for i in range(512)] for v in now]
+                self.scope[5] = 0x04 | 0x08
+        self.time_tag = (self.time_tag + 1) & 0xFFFF
+        values = [self.channel(c) for c in channels]
+        return "00%02X%02X%04X" % (self.scope[5], 0, 500) + "".join("%04X" % (v & 0xFFFF) for v in values) + "0000%04X" % self.time_tag
 
     def set(self, group, param, value):
         entry = self.params[(group, param)]
@@ -259,8 +299,8 @@ class Drive:
             if entry is None:
                 return ("error", 2)
             return fields[:6] + "%04X%04X%04X%02X%02X" % (entry[0], entry[2] & 0xFFFF, entry[1] & 0xFFFF, 0, 0)
-        if cmd == 0x2D and f[0] == 0xFF:
-            return "FF" + "00" * 17
+        if cmd == 0x2D:
+            return self.scope_command(f)
         return ("error", 1)
 
 
