@@ -665,10 +665,10 @@ namespace DriveSupport
             get
             {
                 string serialPortName = GetSelectedSerialPort();
-                // From index 3 onwards, characters that are not digits are removed.
-                // GetSerialPortList applies the same rule, so both sides of the Contains test have
-                // the same form, e.g. "COM1x2" becomes "COM12".
-                for (int i = serialPortName.Length - 1; i >= 3; i--)
+                // When the fourth character is a digit, characters from index 3 onwards that are
+                // not digits are removed. GetSerialPortList applies the same rule, so both sides of
+                // the Contains test have the same form, e.g. "COM1x2" becomes "COM12".
+                for (int i = serialPortName.Length - 1; i >= 3 && char.IsDigit(serialPortName[3]); i--)
                 {
                     if (!char.IsDigit(serialPortName[i]))
                     {

@@ -83,6 +83,7 @@ class Drive:
         self.scope = [0] * 17    # the scope's trigger setting; byte 5 its state
         self.buffers = None      # the captured samples of the four channels
         self.time_tag = 0
+        self.counters = {1: 1200, 2: 3456, 3: 0}   # E3 service counters: run hours, kWh, trips
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
         self.defaults = {}       # (group, param) -> factory default
         self.user_defaults = None
@@ -190,6 +191,11 @@ class Drive:
             return True
         if (group, param, sub) == (0, 255, 255):
             return True
+        if (group, param, sub) == (0, 0, 254):
+            for index in self.counters:
+                if value in (0, index):
+                    self.counters[index] = 0
+            return True
         if (group, param, sub) == (0, 0, 20):
             self.power_unit = value & 0xFF
             return True
@@ -262,6 +268,9 @@ class Drive:
             return self.registers()
         if cmd in (0x21, 0x11):
             return self.registers()
+        if cmd == 0x12 and self.kind == "e3":
+            frequency = abs(self.speed_ref) // 6 if self.status == 1 else 0
+            return "%04X%04X%02X%04X%02X%04X%04X%04X" % (self.error, frequency, 1, 0, 0, 0, 0, 0)
         if cmd == 0x23:
             running = self.status == 1
             # speeds are kept as the monitor sends them (0.1 Hz x 6); the output frequency is in 0.1 Hz
@@ -295,6 +304,10 @@ class Drive:
                 group, param, sub = (0, f[1], f[2]) if f[0] == 0 else (1, f[0], f[1])
             else:
                 group, param, sub = f[0], f[1], f[2]
+            if self.kind == "e3" and (group, param) == (0, 255):
+                if sub not in self.counters:
+                    return ("error", 2)
+                return fields[:6] + "%04X%04X%04X%02X%02X" % (self.counters[sub], 0xFFFF, 0, 0, 0)
             entry = self.params.get((group, param))
             if entry is None:
                 return ("error", 2)
@@ -396,6 +409,8 @@ class Line:
                 elif len(words) >= 3 and words[0] == "status":
                     drive = self.drives[int(words[1])]
                     drive.status = ["stopped", "running", "tripped"].index(words[2])
+                    if drive.status == 2:
+                        drive.counters[3] += 1
                     drive.error = int(words[3]) if len(words) > 3 else 0
                 elif len(words) == 2 and words[0] == "show":
                     drive = self.drives[int(words[1])]

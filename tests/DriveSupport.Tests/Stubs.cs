@@ -139,9 +139,16 @@ namespace DriveSupport.Tests
         public readonly string Port;
 
         public DriveStandIn(params string[] arguments)
+            : this(Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N")), arguments)
         {
-            // each stand-in has a path of its own, so nothing left from an earlier test reaches it
-            string link = Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>
+        /// A stand-in reached at the given path; each has a path of its own, so nothing left from
+        /// an earlier test reaches it.
+        /// </summary>
+        public DriveStandIn(string link, params string[] arguments)
+        {
             ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Host.Repository, "stubs", "drive", "drive.py") + " --link " + link + " " + string.Join(" ", arguments));
             info.UseShellExecute = false;
             info.RedirectStandardInput = true;
