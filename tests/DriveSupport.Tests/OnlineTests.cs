@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DriveSupport;
 using Xunit;
@@ -22,8 +23,9 @@ namespace DriveSupport.Tests
             string appName;
             DriveSupport support = DefinitionFileTests.LoadedDriveSupport(service.PublicKey, out appName);
             support.CommunicationType = framing;
+            List<string> shown = Messages.Capture();
             support.SetCommPort(line.Port);
-            Assert.True(support.StartRealTimeMode(new Progress(), maxAddress));
+            Assert.True(support.StartRealTimeMode(new Progress(), maxAddress), string.Join(", ", shown));
             return support;
         }
 

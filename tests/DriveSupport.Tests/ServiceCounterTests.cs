@@ -21,7 +21,7 @@ namespace DriveSupport.Tests
         public void CountersAreReadFormattedAndReset()
         {
             // the port the user picks from the port list
-            using (DriveStandIn line = new DriveStandIn("/dev/ttyUSB61", "--drive", "1:p2", "--drive", "3:e3"))
+            using (DriveStandIn line = DriveStandIn.At("/dev/ttyUSB61", "--drive", "1:p2", "--drive", "3:e3"))
             {
                 string appName, error;
                 DriveSupport support = DefinitionFileTests.LoadedDriveSupport(service.PublicKey, out appName);

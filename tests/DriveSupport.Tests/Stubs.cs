@@ -139,7 +139,7 @@ namespace DriveSupport.Tests
         public readonly string Port;
 
         public DriveStandIn(params string[] arguments)
-            : this(Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N")), arguments)
+            : this(Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N")), (object)arguments)
         {
         }
 
@@ -147,14 +147,22 @@ namespace DriveSupport.Tests
         /// A stand-in reached at the given path; each has a path of its own, so nothing left from
         /// an earlier test reaches it.
         /// </summary>
-        public DriveStandIn(string link, params string[] arguments)
+        public static DriveStandIn At(string link, params string[] arguments)
         {
+            return new DriveStandIn(link, (object)arguments);
+        }
+
+        private DriveStandIn(string link, object argumentList)
+        {
+            string[] arguments = (string[])argumentList;
             ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Host.Repository, "stubs", "drive", "drive.py") + " --link " + link + " " + string.Join(" ", arguments));
             info.UseShellExecute = false;
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
             process = Process.Start(info);
             Port = process.StandardOutput.ReadLine();
+            if (Port == null) throw new InvalidOperationException("drive stand-in: " + process.StandardError.ReadToEnd());
         }
 
         /// <summary>
