@@ -8,11 +8,12 @@ as it is written; nothing is canned. On the wired framing it sends a sync frame 
 SYNC_PERIOD seconds and puts a reply straight after the next sync; on the Bluetooth framing it
 answers after a short pause.
 
-    python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--bluetooth] [--link /dev/ttyUSB0]
+    python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--stick] [--bluetooth] [--link /dev/ttyUSB0]
 
 Lines on standard input act on a drive as its keypad or terminals would, each answered by one line:
 "set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped [TRIP CODE]"; "get ADDRESS
-GROUP PARAM", "unit ADDRESS" and "show ADDRESS" (status, speed reference, control mode) print values.
+GROUP PARAM", "unit ADDRESS", "show ADDRESS" (status, speed reference, control mode) and "plc ADDRESS"
+(the PLC image held, 255 for the stick) print values.
 "quit" ends the stand-in.
 """
 import argparse
@@ -84,6 +85,7 @@ class Drive:
         self.buffers = None      # the captured samples of the four channels
         self.time_tag = 0
         self.counters = {1: 1200, 2: 3456, 3: 0}   # E3 service counters: run hours, kWh, trips
+        self.plc = None          # the PLC image (2048 bytes) the drive holds
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
         self.defaults = {}       # (group, param) -> factory default
         self.user_defaults = None
@@ -314,6 +316,62 @@ class Drive:
             return fields[:6] + "%04X%04X%04X%02X%02X" % (entry[0], entry[2] & 0xFFFF, entry[1] & 0xFFFF, 0, 0)
         if cmd == 0x2D:
             return self.scope_command(f)
+        if cmd in (0x29, 0x2A):
+            return plc_rows(self, cmd == 0x2A, f)
+        return ("error", 1)
+
+
+def plc_rows(holder, write, f):
+    """PLC rows (drive 29/2A, stick F5/F6): 128 rows of 16 bytes; writing row FF erases."""
+    row = f[0]
+    if write:
+        if row == 0xFF:
+            holder.plc = None
+            return "FF"
+        if holder.plc is None:
+            holder.plc = bytearray(2048)
+        holder.plc[row * 16:row * 16 + 16] = bytes(f[1:17])
+        return "%02X" % row
+    if holder.plc is None or row > 127:
+        return ("error", 2)
+    if holder.plc[2041]:
+        return ("error", 21)
+    return "%02X" % row + "".join("%02X" % b for b in holder.plc[row * 16:row * 16 + 16])
+
+
+class Stick:
+    """The parameter stick, at address FF: it keeps the P2 parameter frame and PLC image it is sent."""
+    FRAME = BULK_SIZE + 16
+
+    def __init__(self):
+        self.address = 0xFF
+        self.version = 150
+        self.frame = None
+        self.incoming = None
+        self.plc = None
+
+    def answer(self, cmd, fields):
+        f = [int(fields[i:i + 2], 16) for i in range(0, len(fields), 2)]
+        if cmd == 0xF0:
+            return "00%02X%02X" % (self.version >> 8, self.version & 0xFF)
+        if cmd == 0xF3:
+            if self.frame is None:
+                return ("error", 2)
+            words = self.frame[f[0] * 8:f[0] * 8 + 8]
+            return "%02X" % f[0] + "".join("%04X" % w for w in words + [0] * (8 - len(words)))
+        if cmd == 0xF4:
+            index = f[0]
+            if index == 0:
+                self.incoming = [0] * self.FRAME
+            if self.incoming is None:
+                return ("error", 2)
+            words = [(f[i] << 8) + f[i + 1] for i in range(1, len(f) - 1, 2)]
+            self.incoming[index * 8:index * 8 + 8] = words[:len(self.incoming[index * 8:index * 8 + 8])]
+            if index * 8 + 8 >= self.FRAME:
+                self.frame, self.incoming = self.incoming, None
+            return "%02X" % index
+        if cmd in (0xF5, 0xF6):
+            return plc_rows(self, cmd == 0xF6, f)
         return ("error", 1)
 
 
@@ -330,7 +388,8 @@ class Line:
         self.slave = slave
         os.set_blocking(self.master, False)
         self.buffer = b""
-        self.pending = []      # (not before, bytes)
+        self.pending = []      # (not before, bytes, after the host's next sync)
+        self.last_host_sync = 0.0
 
     def write(self, data):
         """Writes to the line; what no program reads is dropped once the line's buffer is full."""
@@ -342,6 +401,11 @@ class Line:
     def frame(self, data):
         flag = data[0]
         if flag == ord("#"):
+            # a host that sends its own syncs reads the reply after its next one
+            self.last_host_sync = time.time()
+            for p in [p for p in self.pending if p[2]]:
+                self.write(p[1])
+                self.pending.remove(p)
             return
         text = data[1:-1].decode("latin-1")
         if flag not in FLAGS or len(text) < 6 or checksum(text[:-2]) != text[-2:]:
@@ -356,7 +420,11 @@ class Line:
         else:
             reply = "%02X%02X" % (address, cmd) + body
         out = (FLAGS[flag] + reply + checksum(reply) + "\r").encode("latin-1")
-        self.pending.append((time.time() + (0.03 if self.bluetooth else 0.003), out))
+        now = time.time()
+        if not self.bluetooth and now - self.last_host_sync < 0.05:
+            self.pending.append((float("inf"), out, True))
+        else:
+            self.pending.append((now + (0.03 if self.bluetooth else 0.003), out, False))
 
     def receive(self, data):
         self.buffer += data
@@ -389,7 +457,7 @@ class Line:
                     self.pending.remove(p)
                 self.write(out)
                 next_sync = now + SYNC_PERIOD
-            wait = max(0.0, min([next_sync - now] + [p[0] - now for p in self.pending]) if not self.bluetooth or self.pending else 0.05)
+            wait = max(0.0, min([next_sync - now] + [p[0] - now for p in self.pending if not p[2]]) if not self.bluetooth or self.pending else 0.05)
             readable, _, _ = select.select([self.master] + ([commands] if commands else []), [], [], wait)
             if self.master in readable:
                 try:
@@ -417,6 +485,9 @@ class Line:
                     words += ["status", str(drive.status), "speed", str(drive.speed_ref), "mode", str(drive.control_mode)]
                 elif len(words) == 4 and words[0] == "get":
                     words.append(str(self.drives[int(words[1])].params[(int(words[2]), int(words[3]))][0]))
+                elif len(words) == 2 and words[0] == "plc":
+                    plc = self.drives[int(words[1])].plc
+                    words.append("none" if plc is None else "%d bytes, lock %d, id %d" % (len(plc), plc[2041], (plc[0x7FC] << 8) + plc[0x7FD]))
                 elif len(words) == 2 and words[0] == "unit":
                     words.append(str(self.drives[int(words[1])].power_unit))
                 print(*words, flush=True)
@@ -427,8 +498,9 @@ def main():
     parser.add_argument("--drive", action="append", default=[], help="ADDRESS:KIND, KIND p2 or e3")
     parser.add_argument("--bluetooth", action="store_true", help="Bluetooth framing ($ and %%), no syncs")
     parser.add_argument("--link", help="also reach the pseudo-terminal at this path")
+    parser.add_argument("--stick", action="store_true", help="a parameter stick on the line too")
     args = parser.parse_args()
-    drives = [Drive(int(a), k) for a, k in (d.split(":") for d in args.drive)]
+    drives = [Drive(int(a), k) for a, k in (d.split(":") for d in args.drive)] + ([Stick()] if args.stick else [])
     line = Line(drives, args.bluetooth)
     path = line.path
     if args.link:
