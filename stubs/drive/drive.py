@@ -8,12 +8,16 @@ as it is written; nothing is canned. On the wired framing it sends a sync frame 
 SYNC_PERIOD seconds and puts a reply straight after the next sync; on the Bluetooth framing it
 answers after a short pause.
 
-    python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--stick] [--bluetooth] [--link /dev/ttyUSB0]
+    python3 stubs/drive/drive.py --drive 1:p2 --drive 3:e3 [--stick] [--bluetooth] [--io-version 110] [--link /dev/ttyUSB0]
+
+In update mode (the write 6/1/0) the drive's bootloader takes the line: the syncs stop and each
+record is answered as the library's firmware updater expects.
 
 Lines on standard input act on a drive as its keypad or terminals would, each answered by one line:
-"set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped [TRIP CODE]"; "get ADDRESS
+"set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped|inhibited [TRIP CODE]"; "get ADDRESS
 GROUP PARAM", "unit ADDRESS", "show ADDRESS" (status, speed reference, control mode) and "plc ADDRESS"
-(the PLC image held, 255 for the stick) print values.
+(the PLC image held, 255 for the stick) and "firmware ADDRESS" print values; "bootloader ADDRESS"
+leaves the drive in its bootloader, as after an update that did not finish.
 "quit" ends the stand-in.
 """
 import argparse
@@ -42,6 +46,8 @@ KINDS = {
 }
 
 BULK_SIZE = 303
+STATES = ["stopped", "running", "tripped", "inhibited"]
+STATUS_BITS = [0x00, 0x01, 0x02, 0x80]
 VISIBILITY_START = 256
 NAME_START = 280
 
@@ -75,7 +81,7 @@ class Drive:
         self.power_unit = 0
         self.rating = 75
         self.plc_id = 0
-        self.status = 0          # 0 stopped, 1 running, 2 tripped
+        self.status = 0          # an index into STATES
         self.error = 0           # trip code
         self.control_mode = 0
         self.upgrade_mode = 0
@@ -86,6 +92,8 @@ class Drive:
         self.time_tag = 0
         self.counters = {1: 1200, 2: 3456, 3: 0}   # E3 service counters: run hours, kWh, trips
         self.plc = None          # the PLC image (2048 bytes) the drive holds
+        self.serial = 123456
+        self.firmware = {}       # address -> byte of the I/O firmware the bootloader was sent
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
         self.defaults = {}       # (group, param) -> factory default
         self.user_defaults = None
@@ -133,7 +141,7 @@ class Drive:
     def registers(self):
         """Status and control registers (21): status bits, trip, terminals, control word, control
         mode, maximum speed, preset speed."""
-        bits = [0x00, 0x01, 0x02][self.status]
+        bits = STATUS_BITS[self.status]
         maximum = self.params.get((1, 1), [0])[0] * 6
         return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, self.terminals, 0x0040, self.control_mode, 0,
                                                                  maximum, 0, self.speed_ref & 0xFFFF, 0, 0)
@@ -233,7 +241,7 @@ class Drive:
         if cmd == 0x00:
             return fields[:6] + "%02X%02X" % self.id_reply
         if cmd == 0x05:
-            return "%02X%02X" % ([0, 1, 2][self.status], self.error)
+            return "%02X%02X" % (STATUS_BITS[self.status], self.error)
         if cmd in (0x01, 0x02, 0x03):
             if cmd == 0x01 and self.status == 2:
                 return ("error", 6)
@@ -306,6 +314,8 @@ class Drive:
                 group, param, sub = (0, f[1], f[2]) if f[0] == 0 else (1, f[0], f[1])
             else:
                 group, param, sub = f[0], f[1], f[2]
+            if (group, param) == (0, 30):
+                return fields[:6] + "%04X%04X%04X%02X%02X" % (self.serial & 0xFFFF, 0xFFFF, 0, 0, 0)
             if self.kind == "e3" and (group, param) == (0, 255):
                 if sub not in self.counters:
                     return ("error", 2)
@@ -337,6 +347,29 @@ def plc_rows(holder, write, f):
     if holder.plc[2041]:
         return ("error", 21)
     return "%02X" % row + "".join("%02X" % b for b in holder.plc[row * 16:row * 16 + 16])
+
+
+def bootloader(drive, record):
+    """The I/O bootloader: a record ':LLAAAAAATTdata CC' in, the reply out (no end of line)."""
+    kind = int(record[9:11], 16)
+    if record == ":0000000002FE":
+        # processor, type, drive id with badge, I/O version, serial, production date, bootloader version
+        return (":0000000002" + "01" + "00" + "%04X" % ((drive.id_reply[0] << 8) | drive.id_reply[1]) + "0000"
+                + "%04X" % drive.io_version + "0000" + "%04X%04X%04X" % (0, drive.serial // 10000, drive.serial % 10000)
+                + "0A1B" + "00000000" + "0100" + "FF")
+    if kind == 0:
+        address = int(record[3:9], 16)
+        data = bytes.fromhex(record[11:-2])
+        for i, b in enumerate(data):
+            drive.firmware[address + i] = b
+    elif kind == 1:
+        # end of file: the drive runs the new firmware
+        if 0x10 in drive.firmware and 0x11 in drive.firmware:
+            drive.io_version = (drive.firmware[0x10] << 8) + drive.firmware[0x11]
+        drive.io_checksum = sum(drive.firmware.values()) & 0xFFFF
+        drive.firmware = {}
+        drive.upgrade_mode = 0
+    return record[:11] + record[-2:]
 
 
 class Stick:
@@ -390,6 +423,7 @@ class Line:
         self.buffer = b""
         self.pending = []      # (not before, bytes, after the host's next sync)
         self.last_host_sync = 0.0
+        self.quiet_until = 0.0
 
     def write(self, data):
         """Writes to the line; what no program reads is dropped once the line's buffer is full."""
@@ -426,8 +460,31 @@ class Line:
         else:
             self.pending.append((now + (0.03 if self.bluetooth else 0.003), out, False))
 
+    def updating(self):
+        """The drive whose bootloader has the line, if one is in update mode."""
+        for drive in self.drives.values():
+            if getattr(drive, "upgrade_mode", 0):
+                return drive
+        return None
+
     def receive(self, data):
         self.buffer += data
+        drive = self.updating()
+        while drive is not None and not self.pending:
+            # bootloader records: ':' LL AAAAAA TT data CC, no end of line; syncs are stopped
+            start = self.buffer.find(b":")
+            if start < 0 or len(self.buffer) < start + 3:
+                return
+            self.buffer = self.buffer[start:]
+            size = 13 + 2 * int(self.buffer[1:3], 16)
+            if len(self.buffer) < size:
+                return
+            record, self.buffer = self.buffer[:size].decode("latin-1"), self.buffer[size:]
+            self.write(bootloader(drive, record).encode("latin-1"))
+            drive = self.updating()
+            if drive is None:
+                # the drive restarts on its new firmware: quiet for a second
+                self.quiet_until = time.time() + 1.0
         while True:
             starts = [i for i, b in enumerate(self.buffer) if b in FLAGS or b == ord("#")]
             if not starts:
@@ -449,6 +506,8 @@ class Line:
                 for p in ready:
                     self.write(p[1])
                     self.pending.remove(p)
+            elif now >= next_sync and (self.updating() is not None or now < self.quiet_until) and not self.pending:
+                next_sync = now + SYNC_PERIOD
             elif now >= next_sync:
                 out = SYNC
                 ready = [p for p in self.pending if p[0] <= now]
@@ -476,7 +535,7 @@ class Line:
                     self.drives[int(words[1])].set(int(words[2]), int(words[3]), int(words[4]))
                 elif len(words) >= 3 and words[0] == "status":
                     drive = self.drives[int(words[1])]
-                    drive.status = ["stopped", "running", "tripped"].index(words[2])
+                    drive.status = STATES.index(words[2])
                     if drive.status == 2:
                         drive.counters[3] += 1
                     drive.error = int(words[3]) if len(words) > 3 else 0
@@ -488,6 +547,11 @@ class Line:
                 elif len(words) == 2 and words[0] == "plc":
                     plc = self.drives[int(words[1])].plc
                     words.append("none" if plc is None else "%d bytes, lock %d, id %d" % (len(plc), plc[2041], (plc[0x7FC] << 8) + plc[0x7FD]))
+                elif len(words) == 2 and words[0] == "bootloader":
+                    self.drives[int(words[1])].upgrade_mode = 2
+                elif len(words) == 2 and words[0] == "firmware":
+                    drive = self.drives[int(words[1])]
+                    words += ["version", str(drive.io_version), "checksum", "%04X" % drive.io_checksum]
                 elif len(words) == 2 and words[0] == "unit":
                     words.append(str(self.drives[int(words[1])].power_unit))
                 print(*words, flush=True)
@@ -499,8 +563,12 @@ def main():
     parser.add_argument("--bluetooth", action="store_true", help="Bluetooth framing ($ and %%), no syncs")
     parser.add_argument("--link", help="also reach the pseudo-terminal at this path")
     parser.add_argument("--stick", action="store_true", help="a parameter stick on the line too")
+    parser.add_argument("--io-version", type=int, help="the drives' I/O firmware version x 100")
     args = parser.parse_args()
-    drives = [Drive(int(a), k) for a, k in (d.split(":") for d in args.drive)] + ([Stick()] if args.stick else [])
+    drives = [Drive(int(a), k) for a, k in (d.split(":") for d in args.drive)]
+    for drive in drives:
+        drive.io_version = args.io_version or drive.io_version
+    drives += [Stick()] if args.stick else []
     line = Line(drives, args.bluetooth)
     path = line.path
     if args.link:

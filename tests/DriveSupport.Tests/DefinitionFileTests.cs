@@ -125,8 +125,8 @@ namespace DriveSupport.Tests
             bool hasNew;
             Assert.True(checker.DownLoadNewFirmwareFiles("DemoCompany", new Progress(), out errors, out hasNew));
             string firmware = Path.Combine(Host.AppFolder(appName), "firmware");
-            Assert.Equal(new[] { "IO_DemoP2_0120_1A2B_.upghs" }, Directory.GetFiles(firmware).Select(Path.GetFileName).ToArray());
-            Assert.True(support.CheckFileValidation(Path.Combine(firmware, "IO_DemoP2_0120_1A2B_.upghs")));
+            Assert.Equal(new[] { "IO_DemoP2_0120_63A3_.upghs" }, Directory.GetFiles(firmware).Select(Path.GetFileName).ToArray());
+            Assert.True(support.CheckFileValidation(Path.Combine(firmware, "IO_DemoP2_0120_63A3_.upghs")));
 
             checker.PrepareDeleteFirmware();
             checker.CleanFirmwareFiles();

@@ -111,6 +111,7 @@ namespace DriveSupport.Tests
         public const int PORT = 18731;
         private readonly Process service;
         public readonly string PublicKey;
+        public readonly string PrivateKey;
 
         public DownloadServiceFixture()
         {
@@ -121,6 +122,7 @@ namespace DriveSupport.Tests
             // the host's configuration names the service's address
             global::DriveSupport.Properties.Settings.Default["DriveSupport_serviceDownloads_DownloadService"] = "http://127.0.0.1:" + PORT + "/DownloadService.asmx";
             PublicKey = File.ReadAllText(key + ".pub");
+            PrivateKey = File.ReadAllText(key);
         }
 
         public void Dispose()
@@ -191,10 +193,14 @@ namespace DriveSupport.Tests
 
         public void Dispose()
         {
-            if (!process.HasExited)
+            try
             {
                 process.StandardInput.WriteLine("quit");
                 process.StandardInput.Flush();
+            }
+            catch (IOException)
+            {
+                // it has stopped already
             }
             if (!process.WaitForExit(5000)) process.Kill();
         }
