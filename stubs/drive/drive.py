@@ -16,7 +16,8 @@ record is answered as the library's firmware updater expects.
 Lines on standard input act on a drive as its keypad or terminals would, each answered by one line:
 "set ADDRESS GROUP PARAM VALUE", "status ADDRESS stopped|running|tripped|inhibited [TRIP CODE]"; "get ADDRESS
 GROUP PARAM", "unit ADDRESS", "show ADDRESS" (status, speed reference, control mode) and "plc ADDRESS"
-(the PLC image held, 255 for the stick) and "firmware ADDRESS" print values; "bootloader ADDRESS"
+(the PLC image held, 255 for the stick) and "firmware ADDRESS" print values; "plcparam ADDRESS SIGNED MAXIMUM UNIT
+DECIMALS DESCRIPTION" gives the drive a user PLC parameter; "bootloader ADDRESS"
 leaves the drive in its bootloader, as after an update that did not finish.
 "quit" ends the stand-in.
 """
@@ -80,7 +81,6 @@ class Drive:
         self.power_checksum = 0x0C0D
         self.power_unit = 0
         self.rating = 75
-        self.plc_id = 0
         self.status = 0          # an index into STATES
         self.error = 0           # trip code
         self.control_mode = 0
@@ -92,6 +92,7 @@ class Drive:
         self.time_tag = 0
         self.counters = {1: 1200, 2: 3456, 3: 0}   # E3 service counters: run hours, kWh, trips
         self.plc = None          # the PLC image (2048 bytes) the drive holds
+        self.plc_params = []     # user PLC parameters: (signed, maximum, unit, decimals, description)
         self.serial = 123456
         self.firmware = {}       # address -> byte of the I/O firmware the bootloader was sent
         self.params = {}         # (group, param) -> [value, minimum, maximum, bulk index]
@@ -145,6 +146,10 @@ class Drive:
         maximum = self.params.get((1, 1), [0])[0] * 6
         return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, self.terminals, 0x0040, self.control_mode, 0,
                                                                  maximum, 0, self.speed_ref & 0xFFFF, 0, 0)
+
+    def plc_id(self):
+        """The ID of the PLC program held (image bytes 0x7FC-0x7FD), 0 without one."""
+        return 0 if self.plc is None else (self.plc[0x7FC] << 8) + self.plc[0x7FD]
 
     def channel(self, index):
         """What a scope channel measures now: 1 output frequency (0.1 Hz), 2 output power (0.01 kW)."""
@@ -301,7 +306,7 @@ class Drive:
             if index == 255:
                 return "%02X" % index + "%04X" * 8 % (self.drive_code, self.id_reply[0] << 8 | self.id_reply[1], self.io_version,
                                                       self.io_checksum, self.power_version, self.power_checksum,
-                                                      self.power_unit, self.plc_id)
+                                                      self.power_unit, self.plc_id())
             if index >= 100:
                 if self.user_defaults is None:
                     return ("error", 20)
@@ -328,7 +333,23 @@ class Drive:
             return self.scope_command(f)
         if cmd in (0x29, 0x2A):
             return plc_rows(self, cmd == 0x2A, f)
+        if cmd == 0x2E:
+            return self.plc_param(f[0], f[1])
         return ("error", 1)
+
+    def plc_param(self, index, part):
+        """Index 0: the header (count << 12 + sign bits, language 0, one-byte characters); index
+        n part 0: maximum, unit and decimals, the first 8 characters; part 1: the next 12."""
+        if not self.plc_params:
+            return ("error", 20)
+        if index == 0:
+            bits = sum(1 << i for i, p in enumerate(self.plc_params) if p[0])
+            return "0000%04X" % ((len(self.plc_params) << 12) + bits) + "00" * 10
+        signed, maximum, unit, decimals, text = self.plc_params[index - 1]
+        text = text.ljust(20, "\0")
+        if part == 0:
+            return "%02X00%04X%02X%02X" % (index, maximum & 0xFFFF, unit, decimals) + "".join("%02X" % ord(c) for c in text[:8])
+        return "%02X01" % index + "".join("%02X" % ord(c) for c in text[8:20])
 
 
 def plc_rows(holder, write, f):
@@ -547,6 +568,9 @@ class Line:
                 elif len(words) == 2 and words[0] == "plc":
                     plc = self.drives[int(words[1])].plc
                     words.append("none" if plc is None else "%d bytes, lock %d, id %d" % (len(plc), plc[2041], (plc[0x7FC] << 8) + plc[0x7FD]))
+                elif len(words) >= 6 and words[0] == "plcparam":
+                    self.drives[int(words[1])].plc_params.append((words[2] == "1", int(words[3]), int(words[4]),
+                                                                  int(words[5]), " ".join(words[6:])))
                 elif len(words) == 2 and words[0] == "bootloader":
                     self.drives[int(words[1])].upgrade_mode = 2
                 elif len(words) == 2 and words[0] == "firmware":

@@ -31,7 +31,7 @@ namespace DriveSupport.Tests
         {
             Drive drive = support.CreateDefaultDriveInstance("Demo P2", 0, (int)PowerType.kW);
             Assert.Equal(new[] { "Basic Parameters", "Extended Parameters", "Communication Parameters" }, drive.GetGroups().ToArray());
-            Assert.Equal(6, drive.GetGroupParameters("Basic Parameters").Length);
+            Assert.Equal(8, drive.GetGroupParameters("Basic Parameters").Length);
 
             RangeParameter speed = (RangeParameter)drive.GetSingleParameter(1, 1);
             Assert.Equal("Maximum Speed Limit", speed.ShortDescription);

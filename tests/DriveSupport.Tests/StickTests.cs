@@ -41,5 +41,26 @@ namespace DriveSupport.Tests
                 support.StopRealTimeMode();
             }
         }
+
+        [Fact]
+        public void PlcProgramIsWrittenToTheStickAndErased()
+        {
+            using (DriveStandIn line = new DriveStandIn("--stick", "--drive", "1:p2"))
+            {
+                DriveSupport support = OnlineTests.Online(service, line, CommsType.WIRED, 1);
+                Drive drive = support.GetDriveInstanceList().Single();
+                PlcTests.Build(drive.plcContainer, true);
+                drive.plcContainer.SetProgramID(0x0042);
+                List<string> shown = Messages.Capture();
+
+                Assert.True(drive.WritePlcToOptistick(new Progress(), true), string.Join(", ", shown));
+                Assert.Equal("plc 255 2048 bytes, lock 1, id 66", line.Command("plc 255"));
+                Assert.Equal("plc 1 none", line.Command("plc 1"));
+
+                Assert.True(drive.ErasePlcInOptistick(new Progress()));
+                Assert.Equal("plc 255 none", line.Command("plc 255"));
+                support.StopRealTimeMode();
+            }
+        }
     }
 }
