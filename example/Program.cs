@@ -107,7 +107,7 @@ namespace DriveSupport.Example
                 {
                     foreach (Parameter parameter in drive.GetGroupParameters(group))
                     {
-                        if (parameter != null && parameter.IsVisible && !parameter.IsHidden)
+                        if (parameter != null && parameter.IsVisible && !parameter.IsHidden && (!parameter.IsPLCParam || parameter.ShowPLCParam))
                         {
                             Console.WriteLine(string.Format("  P{0}-{1:D2} {2}: {3}", parameter.OwningGroup.GroupNumber, parameter.ParamNum,
                                 parameter.ShortDescription, parameter.DisplayValue.Replace("\r\n", " | ")));
