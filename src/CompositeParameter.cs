@@ -10,8 +10,6 @@ namespace DriveSupport
     {
         private compositeParameterType compositeDefinition;
         private Parameter[] subParams;
-        private int internalDef;
-        private int userDef;
         private bool isVisible = true;
         private bool userEditParam;
         private bool hasEdited;
@@ -40,12 +38,21 @@ namespace DriveSupport
                 }
                 subParams[i].ParameterDataChanged += new ParameterUpdatedHandler(SubParameter_ParameterDataChanged);
             }
-            internalDef = Pack(true);
-            userDef = internalDef;
         }
 
+        /// <summary>
+        /// A part edited on a connected drive sends the composite's packed value, as an edit of
+        /// the whole composite does.
+        /// </summary>
         void SubParameter_ParameterDataChanged(object sender, EventArgs e)
         {
+            Parameter part = (Parameter)sender;
+            if (part.ParamEditing && owningGroup != null && owningGroup.OwningDrive != null
+                && owningGroup.OwningDrive.IsConnected && owningGroup.GroupNumber != 0)
+            {
+                part.ParamEditing = false;
+                owningGroup.OwningDrive.UpdateParamValueInConnectMode(this, 0, Pack(p => p.InternalValue));
+            }
             NotifyParameterChanged();
         }
 
@@ -65,25 +72,30 @@ namespace DriveSupport
         }
 
         /// <summary>
-        /// Packs the sub-parameters' current (or default) values into the composite's value.
+        /// Packs one value of each sub-parameter (current, default or user default) into the
+        /// composite's value.
         /// </summary>
-        private int Pack(bool defaults)
+        private int Pack(Func<Parameter, int> part)
         {
             int value = 0;
             for (int i = 0; i < subParams.Length; i++)
             {
-                int sub = defaults ? subParams[i].InternalDefaultValue : subParams[i].InternalValue;
-                value |= (sub & Mask(i)) << compositeDefinition.components[i].bitShift;
+                value |= (part(subParams[i]) & Mask(i)) << compositeDefinition.components[i].bitShift;
             }
             return value;
         }
 
-        private void Unpack(int value)
+        private void Unpack(int value, Action<Parameter, int> part)
         {
             for (int i = 0; i < subParams.Length; i++)
             {
-                subParams[i].SetInternalValueNoWriteToDrive(0, (value >> compositeDefinition.components[i].bitShift) & Mask(i));
+                part(subParams[i], (value >> compositeDefinition.components[i].bitShift) & Mask(i));
             }
+        }
+
+        private void Unpack(int value)
+        {
+            Unpack(value, (p, v) => p.SetInternalValueNoWriteToDrive(0, v));
         }
 
         private bool Flag(bool[] flags, bool otherwise)
@@ -98,7 +110,7 @@ namespace DriveSupport
 
         public override void SetToUserDefault()
         {
-            Unpack(userDef);
+            foreach (Parameter p in subParams) p.SetToUserDefault();
         }
 
         public override string GetPlcParamUnit(int index)
@@ -112,7 +124,7 @@ namespace DriveSupport
         /// </summary>
         public override void SetInternalValue(int index, int value)
         {
-            if (Pack(false) != value)
+            if (Pack(p => p.InternalValue) != value)
             {
                 if (owningGroup != null && owningGroup.OwningDrive != null
                     && owningGroup.OwningDrive.IsConnected
@@ -129,7 +141,7 @@ namespace DriveSupport
 
         public override void SetInternalValueNoWriteToDrive(int index, int value)
         {
-            if (Pack(false) != value)
+            if (Pack(p => p.InternalValue) != value)
             {
                 Unpack(value);
                 if (compositeDefinition.propagationDefinition != null)
@@ -141,7 +153,7 @@ namespace DriveSupport
 
         public override int GetInternalValue(int index)
         {
-            return Pack(false);
+            return Pack(p => p.InternalValue);
         }
 
         public override string DisplayValue
@@ -308,21 +320,14 @@ namespace DriveSupport
 
         public override int InternalDefaultValue
         {
-            get { return internalDef; }
-            set { internalDef = value; }
+            get { return Pack(p => p.InternalDefaultValue); }
+            set { Unpack(value, (p, v) => p.InternalDefaultValue = v); }
         }
 
         public override int UserDefaultValue
         {
-            get { return userDef; }
-            set
-            {
-                if (userDef != value)
-                {
-                    userDef = value;
-                    NotifyParameterChanged();
-                }
-            }
+            get { return Pack(p => p.UserDefaultValue); }
+            set { Unpack(value, (p, v) => p.UserDefaultValue = v); }
         }
 
         public override bool SetAsHidden

@@ -94,6 +94,16 @@ namespace DriveSupport.Tests
             drive.RestoreDefaults();
             Assert.Empty(drive.GetGroupDiffParameters("Basic Parameters", false));
             Assert.Equal(0x13, drive.GetSingleParameter(1, 5).InternalValue);
+
+            // a composite's defaults live in its parts, as a drive's user defaults are read into it
+            Parameter restart = drive.GetSingleParameter(1, 5);
+            restart.UserDefaultValue = 0x0A;
+            drive.RestoreUserDefaults();
+            Assert.Equal(0x0A, restart.InternalValue);
+            Assert.Empty(drive.GetGroupDiffParameters("Basic Parameters", true));
+            restart.InternalDefaultValue = 0x1F;
+            drive.RestoreDefaults();
+            Assert.Equal(0x1F, restart.InternalValue);
         }
 
         [Fact]

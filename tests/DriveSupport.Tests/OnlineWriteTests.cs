@@ -47,7 +47,13 @@ namespace DriveSupport.Tests
                 RangeParameter speed = (RangeParameter)drive.GetSingleParameter(1, 1);
                 speed.ParamEditing = true;
                 speed.SetDisplayCurrent("42.5");
-                Assert.True(WaitFor(() => line.Get(1, 1, 1) == 425, 10));
+                Assert.True(WaitFor(() => line.Get(1, 1, 1) == 425 && !drive.UpdateValueToDrive, 10));
+
+                // an edited part of a composite sends the composite's packed value
+                RangeParameter restarts = (RangeParameter)((CompositeParameter)drive.GetSingleParameter(1, 5)).SubParams[0];
+                restarts.ParamEditing = true;
+                restarts.SetDisplayCurrent("5");
+                Assert.True(WaitFor(() => line.Get(1, 1, 5) == 0x15, 10));
                 support.StopRealTimeMode();
             }
         }
