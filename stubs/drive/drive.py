@@ -140,10 +140,13 @@ class Drive:
         return words
 
     def registers(self):
-        """Status and control registers (21): status bits, trip, terminals, control word, control
-        mode, maximum speed, preset speed."""
+        """Status and control registers (21; E3 11, in its own layout): status bits, trip,
+        terminals, control word, control mode, maximum speed, preset speed."""
         bits = STATUS_BITS[self.status]
         maximum = self.params.get((1, 1), [0])[0] * 6
+        if self.kind == "e3":
+            return "%02X%02X%02X%02X%02X%02X%02X%04X%04X%04X%04X" % (bits, self.error, self.terminals, 0, self.control_mode, 0, 0,
+                                                                   maximum, 0, self.speed_ref & 0xFFFF, 0)
         return "%02X%02X%02X%04X%02X%02X%04X%04X%04X%04X%02X" % (bits, self.error, self.terminals, 0x0040, self.control_mode, 0,
                                                                  maximum, 0, self.speed_ref & 0xFFFF, 0, 0)
 
@@ -284,8 +287,8 @@ class Drive:
         if cmd in (0x21, 0x11):
             return self.registers()
         if cmd == 0x12 and self.kind == "e3":
-            frequency = abs(self.speed_ref) // 6 if self.status == 1 else 0
-            return "%04X%04X%02X%04X%02X%04X%04X%04X" % (self.error, frequency, 1, 0, 0, 0, 0, 0)
+            # output frequency (0.1 Hz), speeds in Hz (no pole pairs), output power (0.01 kW)
+            return "%04X%04X%02X%04X%02X%04X%04X%04X" % (self.error, self.channel(1), 0, 0, 0, 0, 0, self.channel(2))
         if cmd == 0x23:
             running = self.status == 1
             # speeds are kept as the monitor sends them (0.1 Hz x 6); the output frequency is in 0.1 Hz

@@ -83,5 +83,35 @@ namespace DriveSupport.Tests
                 support.StopRealTimeMode();
             }
         }
+
+        [Fact]
+        public void MonitorRunsWithAnE3DriveOnTheLine()
+        {
+            using (DriveStandIn line = new DriveStandIn("--drive", "1:p2", "--drive", "3:e3"))
+            {
+                DriveSupport support = OnlineTests.Online(service, line, CommsType.WIRED, 3);
+                support.IsMonitorMode = true;
+                foreach (Drive d in support.GetDriveInstanceList()) d.IsMonitorEnable = true;
+                Drive e3 = support.GetDriveInstanceList().Single(d => d.Address == 3);
+                MonitorVariable frequency = e3.MonitorVariables[0], status = e3.MonitorVariables[2];
+                frequency.IsEnabled = status.IsEnabled = true;
+                support.StartMonitor = true;
+                try
+                {
+                    WaitFor(() => status.DisplayValue == "Stopped", "stopped E3 shown");
+                    e3.MonitorDriveControl.SpeedSettingValue = 25.0;
+                    WaitFor(() => line.Command("show 3").EndsWith("speed 1500 mode 0"), "E3 speed reference set");
+                    e3.MonitorDriveControl.DriveControlCommand = 1;
+                    WaitFor(() => status.DisplayValue == "Running" && frequency.DisplayValue == "25.0 Hz", "running E3 shown");
+                    line.Command("status 3 tripped 6");
+                    WaitFor(() => status.DisplayValue == "Over voltage", "E3 trip shown");
+                }
+                finally
+                {
+                    support.StartMonitor = false;
+                }
+                support.StopRealTimeMode();
+            }
+        }
     }
 }

@@ -145,6 +145,11 @@ namespace DriveSupport.Tests
                 line.Set(1, 1, 2, 77);
                 Assert.True(WaitFor(() => drive.GetSingleParameter(1, 2).InternalValue == 77, 10));
                 Assert.True(drive.IsRealtimeCommsOngoing);
+                // once group 2's own frames are read (group 1's first frame is not), a keypad change reaches it
+                drive.CurrentGroupIndex = 2;
+                Assert.True(WaitFor(() => drive.ParamListFromDrive != null && drive.ParamListFromDrive[0] == null, 10));
+                line.Set(1, 2, 1, 321);
+                Assert.True(WaitFor(() => drive.GetSingleParameter(2, 1).InternalValue == 321, 10));
 
                 line.Command("quit");
                 Assert.True(WaitFor(() => commsStates.Contains(false), 15));
