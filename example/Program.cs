@@ -7,7 +7,7 @@ namespace DriveSupport.Example
 {
     /// <summary>
     /// The host application's part, in the order a host does it: notification hooks, application
-    /// name and firmware badges, definitions from the download service, the key, the serial port,
+    /// name and firmware badges, the key, definitions from the download service, the serial port,
     /// then going online, reading each drive found and going offline again.
     ///   mono Example.exe --key service-key.xml.pub --port /dev/pts/3 [--service URL] [--bluetooth] [--max-address 4]
     /// </summary>
@@ -63,6 +63,8 @@ namespace DriveSupport.Example
             support.FirmwareBadgeC2 = 2;
             support.FirmwareManf = "DEMO";
 
+            // the key first: the download keeps the local files that it finds valid
+            support.Key = File.ReadAllText(options["--key"]);
             if (options.ContainsKey("--service"))
             {
                 // the address of the download service is the host's configuration
@@ -72,9 +74,9 @@ namespace DriveSupport.Example
                 bool ok = new DefinitionFileUpdateChecker(support).DownLoadNewDefinitionFiles("DemoCompany", new List<DriveDefinition>(),
                     new Progress(), out errors, out hasNew, out hasNewVersion);
                 Console.WriteLine("definitions downloaded: " + ok + (errors != "" ? " (" + errors + ")" : ""));
+                support.UpdateSupportedDriveList();
             }
 
-            support.Key = File.ReadAllText(options["--key"]);
             foreach (DriveDefinition definition in support.GetSupportedDriveList())
             {
                 Console.WriteLine("supported: " + definition.driveID + " " + definition.driveTypeCode + " firmware " + definition.firmwareVersion);

@@ -46,11 +46,6 @@ namespace DriveSupport
             quote = Type("'\"'");
         }
 
-        public override string GrammarFileName
-        {
-            get { return GetType().Name; }
-        }
-
         /// <summary>
         /// The token type of a name in the table, or 0 when the grammar has no such token.
         /// </summary>

@@ -1,311 +1,1139 @@
 // Classes of the drive definition file that the library reads: its lists, display formats,
 // monitor, scope and service-parameter sections.
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class listType : parameterType {
+public partial class listType : parameterType {
+
+    private listOptionType[] optionField;
+
+    private string defaultValueField;
+
+    private bool readonlyField;
+
+    private bool editableInConnectModeField;
+
+    private bool noCtrlModeChangeInConnectModeField;
+
+    private bool affectsGroupVisibilityField;
+
+    private string lockedField;
+
+    private string lockmessageField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("option")]
-    public listOptionType[] option { get; set; }
+    public listOptionType[] option {
+        get {
+            return this.optionField;
+        }
+        set {
+            this.optionField = value;
+        }
+    }
 
-    public string defaultValue { get; set; }
+    /// <remarks/>
+    public string defaultValue {
+        get {
+            return this.defaultValueField;
+        }
+        set {
+            this.defaultValueField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool @readonly { get; set; }
+    public bool @readonly {
+        get {
+            return this.readonlyField;
+        }
+        set {
+            this.readonlyField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool editableInConnectMode { get; set; }
+    public bool editableInConnectMode {
+        get {
+            return this.editableInConnectModeField;
+        }
+        set {
+            this.editableInConnectModeField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool noCtrlModeChangeInConnectMode { get; set; }
+    public bool noCtrlModeChangeInConnectMode {
+        get {
+            return this.noCtrlModeChangeInConnectModeField;
+        }
+        set {
+            this.noCtrlModeChangeInConnectModeField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool affectsGroupVisibility { get; set; }
+    public bool affectsGroupVisibility {
+        get {
+            return this.affectsGroupVisibilityField;
+        }
+        set {
+            this.affectsGroupVisibilityField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute("false")]
-    public string locked { get; set; } = "false";
+    public string locked {
+        get {
+            return this.lockedField;
+        }
+        set {
+            this.lockedField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute("")]
-    public string lockmessage { get; set; } = "";
+    public string lockmessage {
+        get {
+            return this.lockmessageField;
+        }
+        set {
+            this.lockmessageField = value;
+        }
+    }
+
+    public listType() {
+        this.lockedField = "false";
+        this.lockmessageField = "";
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class listOptionType {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int optionValue { get; set; }
+public partial class listOptionType {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string optionText { get; set; }
+    private int optionValueField;
 
+    private string optionTextField;
+
+    private string conditionField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string condition { get; set; }
+    public int optionValue {
+        get {
+            return this.optionValueField;
+        }
+        set {
+            this.optionValueField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string optionText {
+        get {
+            return this.optionTextField;
+        }
+        set {
+            this.optionTextField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string condition {
+        get {
+            return this.conditionField;
+        }
+        set {
+            this.conditionField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class displayFormatSpecification {
+public partial class displayFormatSpecification {
+
+    private string[] specifierField;
+
+    private string formatStringField;
+
+    private displayFormatLookup lookupField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("specifier")]
-    public string[] specifier { get; set; }
+    public string[] specifier {
+        get {
+            return this.specifierField;
+        }
+        set {
+            this.specifierField = value;
+        }
+    }
 
-    public string formatString { get; set; }
+    /// <remarks/>
+    public string formatString {
+        get {
+            return this.formatStringField;
+        }
+        set {
+            this.formatStringField = value;
+        }
+    }
 
-    public displayFormatLookup lookup { get; set; }
+    /// <remarks/>
+    public displayFormatLookup lookup {
+        get {
+            return this.lookupField;
+        }
+        set {
+            this.lookupField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class displayFormatLookup {
+public partial class displayFormatLookup {
+
+    private displayFormatLookupEntry[] lookupEntryField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("lookupEntry")]
-    public displayFormatLookupEntry[] lookupEntry { get; set; }
+    public displayFormatLookupEntry[] lookupEntry {
+        get {
+            return this.lookupEntryField;
+        }
+        set {
+            this.lookupEntryField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class displayFormatLookupEntry {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int key { get; set; }
+public partial class displayFormatLookupEntry {
 
+    private int keyField;
+
+    private string textField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string text { get; set; }
+    public int key {
+        get {
+            return this.keyField;
+        }
+        set {
+            this.keyField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string text {
+        get {
+            return this.textField;
+        }
+        set {
+            this.textField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class serviceParamDefinition {
+public partial class serviceParamDefinition {
+
+    private serviceParamEntry[] paramIndiciesField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("paramIndicies")]
-    public serviceParamEntry[] paramIndicies { get; set; }
+    public serviceParamEntry[] paramIndicies {
+        get {
+            return this.paramIndiciesField;
+        }
+        set {
+            this.paramIndiciesField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class serviceParamEntry {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string description { get; set; }
+public partial class serviceParamEntry {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string units { get; set; }
+    private string descriptionField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string resolution { get; set; }
+    private string unitsField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int index { get; set; }
+    private string resolutionField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool useMotorPoles { get; set; }
+    private int indexField;
 
-    public displayFormatSpecification displayFormat { get; set; }
+    private bool useMotorPolesField;
+
+    private displayFormatSpecification displayFormatField;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string description {
+        get {
+            return this.descriptionField;
+        }
+        set {
+            this.descriptionField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string units {
+        get {
+            return this.unitsField;
+        }
+        set {
+            this.unitsField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string resolution {
+        get {
+            return this.resolutionField;
+        }
+        set {
+            this.resolutionField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int index {
+        get {
+            return this.indexField;
+        }
+        set {
+            this.indexField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool useMotorPoles {
+        get {
+            return this.useMotorPolesField;
+        }
+        set {
+            this.useMotorPolesField = value;
+        }
+    }
+
+    /// <remarks/>
+    public displayFormatSpecification displayFormat {
+        get {
+            return this.displayFormatField;
+        }
+        set {
+            this.displayFormatField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class upgradeRules {
+public partial class upgradeRules {
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class monitorDefinition {
+public partial class monitorDefinition {
+
+    private monitorValueType[] ItemsField;
+
+    private string languageField;
+
+    private bool supportBiPolarSpeedField;
+
+    private bool showVariableinPanelField;
+
+    private int userVariableCountField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("listMonitor", typeof(listMonitorType))]
     [System.Xml.Serialization.XmlElementAttribute("rangeMonitor", typeof(rangeMonitorType))]
-    public monitorValueType[] Items { get; set; }
+    public monitorValueType[] Items {
+        get {
+            return this.ItemsField;
+        }
+        set {
+            this.ItemsField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string language { get; set; }
+    public string language {
+        get {
+            return this.languageField;
+        }
+        set {
+            this.languageField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool supportBiPolarSpeed { get; set; }
+    public bool supportBiPolarSpeed {
+        get {
+            return this.supportBiPolarSpeedField;
+        }
+        set {
+            this.supportBiPolarSpeedField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool showVariableinPanel { get; set; }
+    public bool showVariableinPanel {
+        get {
+            return this.showVariableinPanelField;
+        }
+        set {
+            this.showVariableinPanelField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int userVariableCount { get; set; }
+    public int userVariableCount {
+        get {
+            return this.userVariableCountField;
+        }
+        set {
+            this.userVariableCountField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
 [System.Xml.Serialization.XmlIncludeAttribute(typeof(listMonitorType))]
 [System.Xml.Serialization.XmlIncludeAttribute(typeof(rangeMonitorType))]
-public abstract class monitorValueType {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string description { get; set; }
+public abstract partial class monitorValueType {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string toolTips { get; set; }
+    private string descriptionField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int monitorVariableIndex { get; set; }
+    private string toolTipsField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int protocolType { get; set; }
+    private int monitorVariableIndexField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isUserConfigure { get; set; }
+    private int protocolTypeField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int groupNumber { get; set; }
+    private bool isUserConfigureField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int paramNumber { get; set; }
+    private int groupNumberField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int maxLettersLength { get; set; }
+    private int paramNumberField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int maxValue { get; set; }
+    private int maxLettersLengthField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int minValue { get; set; }
+    private int maxValueField;
 
+    private int minValueField;
+
+    private bool isVisibleField;
+
+    private bool isEnableField;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string description {
+        get {
+            return this.descriptionField;
+        }
+        set {
+            this.descriptionField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string toolTips {
+        get {
+            return this.toolTipsField;
+        }
+        set {
+            this.toolTipsField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int monitorVariableIndex {
+        get {
+            return this.monitorVariableIndexField;
+        }
+        set {
+            this.monitorVariableIndexField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int protocolType {
+        get {
+            return this.protocolTypeField;
+        }
+        set {
+            this.protocolTypeField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool isUserConfigure {
+        get {
+            return this.isUserConfigureField;
+        }
+        set {
+            this.isUserConfigureField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int groupNumber {
+        get {
+            return this.groupNumberField;
+        }
+        set {
+            this.groupNumberField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int paramNumber {
+        get {
+            return this.paramNumberField;
+        }
+        set {
+            this.paramNumberField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int maxLettersLength {
+        get {
+            return this.maxLettersLengthField;
+        }
+        set {
+            this.maxLettersLengthField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int maxValue {
+        get {
+            return this.maxValueField;
+        }
+        set {
+            this.maxValueField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int minValue {
+        get {
+            return this.minValueField;
+        }
+        set {
+            this.minValueField = value;
+        }
+    }
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute(true)]
-    public bool isVisible { get; set; } = true;
+    public bool isVisible {
+        get {
+            return this.isVisibleField;
+        }
+        set {
+            this.isVisibleField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute(true)]
-    public bool isEnable { get; set; } = true;
+    public bool isEnable {
+        get {
+            return this.isEnableField;
+        }
+        set {
+            this.isEnableField = value;
+        }
+    }
+
+    public monitorValueType() {
+        this.isVisibleField = true;
+        this.isEnableField = true;
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class listMonitorType : monitorValueType {
+public partial class listMonitorType : monitorValueType {
+
+    private listOptionMonitorType[] optionField;
+
+    private bool isDriveStatusField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("option")]
-    public listOptionMonitorType[] option { get; set; }
+    public listOptionMonitorType[] option {
+        get {
+            return this.optionField;
+        }
+        set {
+            this.optionField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isDriveStatus { get; set; }
+    public bool isDriveStatus {
+        get {
+            return this.isDriveStatusField;
+        }
+        set {
+            this.isDriveStatusField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class listOptionMonitorType {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int optionValue { get; set; }
+public partial class listOptionMonitorType {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string optionText { get; set; }
+    private int optionValueField;
 
-    public displayFormatSpecification displayFormat { get; set; }
+    private string optionTextField;
+
+    private displayFormatSpecification displayFormatField;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int optionValue {
+        get {
+            return this.optionValueField;
+        }
+        set {
+            this.optionValueField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string optionText {
+        get {
+            return this.optionTextField;
+        }
+        set {
+            this.optionTextField = value;
+        }
+    }
+
+    /// <remarks/>
+    public displayFormatSpecification displayFormat {
+        get {
+            return this.displayFormatField;
+        }
+        set {
+            this.displayFormatField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class rangeMonitorType : monitorValueType {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int @decimal { get; set; }
+public partial class rangeMonitorType : monitorValueType {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int boundary { get; set; }
+    private int decimalField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string unit { get; set; }
+    private int boundaryField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isSpeedRelated { get; set; }
+    private string unitField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isPowerUnitChanged { get; set; }
+    private bool isSpeedRelatedField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isSigned { get; set; }
+    private bool isPowerUnitChangedField;
 
-    public displayFormatSpecification displayFormat { get; set; }
+    private bool isSignedField;
+
+    private displayFormatSpecification displayFormatField;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int @decimal {
+        get {
+            return this.decimalField;
+        }
+        set {
+            this.decimalField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int boundary {
+        get {
+            return this.boundaryField;
+        }
+        set {
+            this.boundaryField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string unit {
+        get {
+            return this.unitField;
+        }
+        set {
+            this.unitField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool isSpeedRelated {
+        get {
+            return this.isSpeedRelatedField;
+        }
+        set {
+            this.isSpeedRelatedField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool isPowerUnitChanged {
+        get {
+            return this.isPowerUnitChangedField;
+        }
+        set {
+            this.isPowerUnitChangedField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public bool isSigned {
+        get {
+            return this.isSignedField;
+        }
+        set {
+            this.isSignedField = value;
+        }
+    }
+
+    /// <remarks/>
+    public displayFormatSpecification displayFormat {
+        get {
+            return this.displayFormatField;
+        }
+        set {
+            this.displayFormatField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class scopeDefinition {
+public partial class scopeDefinition {
+
+    private scopeChannelEntry[] channelIndiciesField;
+
+    private scopeTriggerTripCode[] triggerTripListField;
+
+    private string languageField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("channelIndicies")]
-    public scopeChannelEntry[] channelIndicies { get; set; }
+    public scopeChannelEntry[] channelIndicies {
+        get {
+            return this.channelIndiciesField;
+        }
+        set {
+            this.channelIndiciesField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlElementAttribute("triggerTripList")]
-    public scopeTriggerTripCode[] triggerTripList { get; set; }
+    public scopeTriggerTripCode[] triggerTripList {
+        get {
+            return this.triggerTripListField;
+        }
+        set {
+            this.triggerTripListField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string language { get; set; }
+    public string language {
+        get {
+            return this.languageField;
+        }
+        set {
+            this.languageField = value;
+        }
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class scopeChannelEntry {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string description { get; set; }
+public partial class scopeChannelEntry {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string units { get; set; }
+    private string descriptionField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string minimum { get; set; }
+    private string unitsField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string maximum { get; set; }
+    private string minimumField;
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string resolution { get; set; }
+    private string maximumField;
 
+    private string resolutionField;
+
+    private string defaultField;
+
+    private string scalingField;
+
+    private string toolTipsField;
+
+    private int indexField;
+
+    private int indexLowResField;
+
+    private int bitsShiftRightField;
+
+    private bool useMotorPolesField;
+
+    private bool speedInRpmField;
+
+    private bool displayPercentField;
+
+    private bool isCurrentRelatedField;
+
+    private bool isPowerUnitChangedField;
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string description {
+        get {
+            return this.descriptionField;
+        }
+        set {
+            this.descriptionField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string units {
+        get {
+            return this.unitsField;
+        }
+        set {
+            this.unitsField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string minimum {
+        get {
+            return this.minimumField;
+        }
+        set {
+            this.minimumField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string maximum {
+        get {
+            return this.maximumField;
+        }
+        set {
+            this.maximumField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string resolution {
+        get {
+            return this.resolutionField;
+        }
+        set {
+            this.resolutionField = value;
+        }
+    }
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute("")]
-    public string @default { get; set; } = "";
+    public string @default {
+        get {
+            return this.defaultField;
+        }
+        set {
+            this.defaultField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
     [System.ComponentModel.DefaultValueAttribute("")]
-    public string scaling { get; set; } = "";
+    public string scaling {
+        get {
+            return this.scalingField;
+        }
+        set {
+            this.scalingField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string toolTips { get; set; }
+    public string toolTips {
+        get {
+            return this.toolTipsField;
+        }
+        set {
+            this.toolTipsField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int index { get; set; }
+    public int index {
+        get {
+            return this.indexField;
+        }
+        set {
+            this.indexField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int indexLowRes { get; set; }
+    public int indexLowRes {
+        get {
+            return this.indexLowResField;
+        }
+        set {
+            this.indexLowResField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int bitsShiftRight { get; set; }
+    public int bitsShiftRight {
+        get {
+            return this.bitsShiftRightField;
+        }
+        set {
+            this.bitsShiftRightField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool useMotorPoles { get; set; }
+    public bool useMotorPoles {
+        get {
+            return this.useMotorPolesField;
+        }
+        set {
+            this.useMotorPolesField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool speedInRpm { get; set; }
+    public bool speedInRpm {
+        get {
+            return this.speedInRpmField;
+        }
+        set {
+            this.speedInRpmField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool displayPercent { get; set; }
+    public bool displayPercent {
+        get {
+            return this.displayPercentField;
+        }
+        set {
+            this.displayPercentField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isCurrentRelated { get; set; }
+    public bool isCurrentRelated {
+        get {
+            return this.isCurrentRelatedField;
+        }
+        set {
+            this.isCurrentRelatedField = value;
+        }
+    }
 
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isPowerUnitChanged { get; set; }
+    public bool isPowerUnitChanged {
+        get {
+            return this.isPowerUnitChangedField;
+        }
+        set {
+            this.isPowerUnitChangedField = value;
+        }
+    }
+
+    public scopeChannelEntry() {
+        this.defaultField = "";
+        this.scalingField = "";
+    }
 }
 
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
 [System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elrivia.co.uk/DriveDefinition.xsd")]
-public class scopeTriggerTripCode {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string name { get; set; }
+public partial class scopeTriggerTripCode {
 
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string tooltip { get; set; }
+    private string nameField;
 
+    private string tooltipField;
+
+    private int indexField;
+
+    /// <remarks/>
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int index { get; set; }
+    public string name {
+        get {
+            return this.nameField;
+        }
+        set {
+            this.nameField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string tooltip {
+        get {
+            return this.tooltipField;
+        }
+        set {
+            this.tooltipField = value;
+        }
+    }
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int index {
+        get {
+            return this.indexField;
+        }
+        set {
+            this.indexField = value;
+        }
+    }
 }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-
-
 namespace DriveSupport
 {
     public enum PowerType

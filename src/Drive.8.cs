@@ -4,6 +4,7 @@ namespace DriveSupport
 	using System;
 	using System.Web.Services.Protocols;
 	/* 2.2 End */
+	using System;
 	using System.Windows.Forms;
 
 

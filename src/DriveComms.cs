@@ -563,51 +563,51 @@ namespace DriveSupport
 
         #endregion
         #region Abstract Function
-        public abstract commResult WriteSingleParam(targetDevice target, int address, int group, int param, int subParam, int caliParam, ushort value, bool? sendSyncMsg = null);
+        public abstract commResult WriteSingleParam(targetDevice target, int address, int group, int param, int subParam, int caliParam, ushort value, bool? sendSyncMsg);
         public abstract commResult WriteBulkParams(targetDevice target, int address, ushort[] data, InfoMessage driveInfo, bool? sendSyncMsg, IProgressFeedback progress);
 
         public abstract commResult ReadSingleParam(targetDevice target, int address, int group, int param, int subParam, out ReadParameterValue readParameterValue, bool? sendSyncMsg = null);
         public abstract commResult ReadMinSpeedParam(targetDevice target, int address, out ReadParameterValue readParameterValue, bool? sendSyncMsg, bool quickRead);
         public abstract commResult ReadUserDefaultParams(int address, int totalNumberToRead, out ReadParameterValue[] userDefaultParamValue, bool? sendSyncMsg, IProgressFeedback progress);
         public abstract commResult ReadUserPLCParams(int address, int[] unicodeList, out int count, out ReadParameterValue[] userPLCParams, bool? sendSyncMsg, IProgressFeedback progress);
-        public abstract commResult ReadPLCLanguageRegister(int address, out int plcCode, bool? sendSyncMsg = null);
+        public abstract commResult ReadPLCLanguageRegister(int address, out int plcCode, bool? sendSyncMsg);
         public abstract commResult ReadBulkParams(targetDevice target, int address, int totalNumberToRead, out ReadParameterValue[] readParameterValue, bool? sendSyncMsg, IProgressFeedback progress);
-        public abstract commResult ReadBulkParamsByGroupIndex(targetDevice target, int address, int totalNumberToRead, int group, out ReadParameterValue[] readParameterValue, bool? sendSyncMsg = null);
+        public abstract commResult ReadBulkParamsByGroupIndex(targetDevice target, int address, int totalNumberToRead, int group, out ReadParameterValue[] readParameterValue, bool? sendSyncMsg);
         public abstract commResult GetDriveStatus(targetDevice target, int address, out driveStatus status, out int errorCode, bool? sendSyncMsg = null);
-        public abstract commResult GetDriveStatusWithTerminalStatus(targetDevice target, int address, out driveStatus status, out int errorCode, out int terminalStatus, out bool isExt24V, bool? sendSyncMsg = null);
-        public abstract commResult WriteListSingleParam(targetDevice target, int address, int group, int param, int subParam, short value, bool? sendSyncMsg = null);
-        public abstract commResult ReadDriveStatusAndControlRegisters(targetDevice target, int address, out int[] driveStatus, bool? sendSyncMsg = null);
-        public abstract commResult ReadTerminalStatus(targetDevice target, int address, out int terminalStatus, bool? sendSyncMsg = null);
-        public abstract commResult ReadDrivePresetSpeed(targetDevice target, int address, out int driveSpeed, bool? sendSyncMsg = null);
+        public abstract commResult GetDriveStatusWithTerminalStatus(targetDevice target, int address, out driveStatus status, out int errorCode, out int terminalStatus, out bool isExt24V, bool? sendSyncMsg);
+        public abstract commResult WriteListSingleParam(targetDevice target, int address, int group, int param, int subParam, short value, bool? sendSyncMsg);
+        public abstract commResult ReadDriveStatusAndControlRegisters(targetDevice target, int address, out int[] driveStatus, bool? sendSyncMsg);
+        public abstract commResult ReadTerminalStatus(targetDevice target, int address, out int terminalStatus, bool? sendSyncMsg);
+        public abstract commResult ReadDrivePresetSpeed(targetDevice target, int address, out int driveSpeed, bool? sendSyncMsg);
 
 
 
-        public abstract commResult DriveDisplayRequest(targetDevice target, int address, out int[] DisplayValue, bool? sendSyncMsg = null);
+        public abstract commResult DriveDisplayRequest(targetDevice target, int address, out int[] DisplayValue, bool? sendSyncMsg);
         public abstract commResult ReadInfoMessage(targetDevice target, int address, out InfoMessage infoMessage, bool? sendSyncMsg = null);
         public abstract commResult ReadOptiStickInfo(out int version);
-        public abstract commResult ReadDriveSubCode(targetDevice target, int address, out int value, bool? sendSyncMsg = null);
+        public abstract commResult ReadDriveSubCode(targetDevice target, int address, out int value, bool? sendSyncMsg);
 
 
 
-        public abstract commResult ReadParamsInfo(targetDevice target, int address, out string paramName, out InfoMessage infoMessage, bool? sendSyncMsg = null);
+        public abstract commResult ReadParamsInfo(targetDevice target, int address, out string paramName, out InfoMessage infoMessage, bool? sendSyncMsg);
 
-        public abstract commResult DownloadSpeedRef1(targetDevice target, int address, int speedRef, out int[] driveStatus, bool? sendSyncMsg = null);
-        public abstract commResult DownloadSpeedRef2(targetDevice target,int address, int speedRef, out int[] DisplayValue, bool? sendSyncMsg = null);
+        public abstract commResult DownloadSpeedRef1(targetDevice target, int address, int speedRef, out int[] driveStatus, bool? sendSyncMsg);
+        public abstract commResult DownloadSpeedRef2(targetDevice target,int address, int speedRef, out int[] DisplayValue, bool? sendSyncMsg);
         public abstract commResult WritePlcToDrive(targetDevice target, int address, byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress);
         public abstract commResult ErasePlcInDrive(targetDevice target, int address, bool? sendSyncMsg = null);
         public abstract commResult ReadPlcFromDrive(targetDevice target, int address, out byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress);
         public abstract commResult HasPlc(DriveComms.targetDevice target, int address, out bool plc, out bool plcLocked);
-        public abstract commResult SetDriveControlMode(targetDevice target, int address, ushort value, bool? sendSyncMsg = null);
+        public abstract commResult SetDriveControlMode(targetDevice target, int address, ushort value, bool? sendSyncMsg);
         public abstract commResult StartDrive(int address, bool? sendSyncMsg, out int errorCode);
         public abstract commResult StopDrive(int address, bool? sendSyncMsg, out int errorCode);
         public abstract commResult ResetDrive(int address, bool? sendSyncMsg, out int errorCode);
         public abstract commResult FactoryDefaultDrive(int address);
         public abstract commResult UserDefaultDrive(int address);
-        public abstract commResult SaveUserDefaultInDrive(int address, bool? sendSyncMsg = null);
-        public abstract commResult ClearUserDefaultInDrive(int address, bool? sendSyncMsg = null);
-        public abstract commResult ResetVarialbesInDrive(int address, int cmd, bool? sendSyncMsg = null);
-        public abstract commResult ReadInterParams(int address, int index, out int paramValue, bool? sendSyncMsg = null);
-        public abstract commResult SetDriveSpeed(int address, int scaledRpmSpeed, bool? sendSyncMsg = null);
+        public abstract commResult SaveUserDefaultInDrive(int address, bool? sendSyncMsg);
+        public abstract commResult ClearUserDefaultInDrive(int address, bool? sendSyncMsg);
+        public abstract commResult ResetVarialbesInDrive(int address, int cmd, bool? sendSyncMsg);
+        public abstract commResult ReadInterParams(int address, int index, out int paramValue, bool? sendSyncMsg);
+        public abstract commResult SetDriveSpeed(int address, int scaledRpmSpeed, bool? sendSyncMsg);
 
         #region Scope
         public abstract commResult ScopeDataTransfer(int address, int scopeSubCommand, int scopeCommand, int triggerMode, int tiggerSlope, short triggerLevel, int tripCode, int digitalInput, int sampleTime, int preTrigger, int[] channelIndex, out int[] channelData, bool? sendSyncMsg = null);
@@ -616,7 +616,7 @@ namespace DriveSupport
         public abstract commResult WriteToDriveAndGetReply(byte[] CurCmd, out byte[] reply, bool? sendSyncMsg, int maxNumAttempts, int compareRange);
         #endregion Scope
 
-        public abstract commResult WriteListCompletion(targetDevice target, int address, bool? sendSyncMsg = null);
+        public abstract commResult WriteListCompletion(targetDevice target, int address, bool? sendSyncMsg);
         public abstract commResult DriveInUpgradeMode(int address, bool? sendSyncMsg, UInt16 mode);
         public abstract commResult UpdateDriveUnit(int address, bool? sendSyncMsg, UInt16 unit);
         #endregion

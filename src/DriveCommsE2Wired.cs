@@ -1525,7 +1525,7 @@ namespace DriveSupport
             reply = null;
             return commResult.NO_REPLY;
         }
-    
+
         // This generation keeps no user default set.
         public override commResult SaveUserDefaultInDrive(int address, bool? sendSyncMsg)
         {

@@ -2809,7 +2809,7 @@ namespace DriveSupport
             }
             return code;
         }
-    
+
         /// <summary>
         /// Saves or clears the user default set with the command-255 write that E3 drives take:
         /// value 0x1000 saves, 0x2000 clears.

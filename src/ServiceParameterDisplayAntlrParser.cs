@@ -81,7 +81,7 @@ public class ServiceParameterDisplayAntlrParser : Parser
 
     
     /// <summary>
-    /// The shared state holds the follow stack, so PushFollow and the followingStackPointer
+    /// The shared state holds the follow stack, so PushFollow and the state._fsp
     /// decrement after each sub-rule call must stay paired. An unbalanced pair corrupts the follow
     /// sets used for error recovery.
     /// </summary>

@@ -1455,70 +1455,182 @@ public class driveCodeType {
     }
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class plcRegisterEntry {
-    [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int address { get; set; }
+
+    private int addressField;
+
+    private int maximumField;
+
+    private int minimumField;
+
+    private bool isDataField;
+
+    private bool writeableField;
+
+    private bool readableField;
+
+    private bool showAsPercentageField;
+
+    private bool showAsSpeedField;
+
+    private string descriptionField;
+
+    private string tooltipsField;
+
+    private int resolutionField;
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int maximum { get; set; }
+    public int address {
+        get {
+            return this.addressField;
+        }
+        set {
+            this.addressField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int minimum { get; set; }
+    public int maximum {
+        get {
+            return this.maximumField;
+        }
+        set {
+            this.maximumField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool isData { get; set; }
+    public int minimum {
+        get {
+            return this.minimumField;
+        }
+        set {
+            this.minimumField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool writeable { get; set; }
+    public bool isData {
+        get {
+            return this.isDataField;
+        }
+        set {
+            this.isDataField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool readable { get; set; }
+    public bool writeable {
+        get {
+            return this.writeableField;
+        }
+        set {
+            this.writeableField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool showAsPercentage { get; set; }
+    public bool readable {
+        get {
+            return this.readableField;
+        }
+        set {
+            this.readableField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public bool showAsSpeed { get; set; }
+    public bool showAsPercentage {
+        get {
+            return this.showAsPercentageField;
+        }
+        set {
+            this.showAsPercentageField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string description { get; set; }
+    public bool showAsSpeed {
+        get {
+            return this.showAsSpeedField;
+        }
+        set {
+            this.showAsSpeedField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public string tooltips { get; set; }
+    public string description {
+        get {
+            return this.descriptionField;
+        }
+        set {
+            this.descriptionField = value;
+        }
+    }
 
     [System.Xml.Serialization.XmlAttributeAttribute()]
-    public int resolution { get; set; }
+    public string tooltips {
+        get {
+            return this.tooltipsField;
+        }
+        set {
+            this.tooltipsField = value;
+        }
+    }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public int resolution {
+        get {
+            return this.resolutionField;
+        }
+        set {
+            this.resolutionField = value;
+        }
+    }
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class filterValue {
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class interpolationValue {
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class readModbusValue {
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class writeModbusValue {
 }
 
-[System.SerializableAttribute()]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
+[Serializable]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.drivevendor.example/DriveDefinition.xsd")]
+[GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+[DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
 public class plcLookUpTableValue {
 }

@@ -73,7 +73,7 @@ namespace DriveSupport.Tests
             lines[lines.Length - 2] = "I" + new string(other).Substring(3) + new string(other).Substring(0, 3) + "\r";
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(service.PrivateKey);
-            SignedDataTransfer otherFile = SignedDataTransferTests.Sign(string.Join("\n", lines), rsa);
+            SignedDataTransfer otherFile = Host.Sign(string.Join("\n", lines), rsa);
             string otherPath = Path.Combine(Path.GetTempPath(), "IO_Other_0120_63A3_.upghs");
             otherFile.Serialize(otherPath);
 

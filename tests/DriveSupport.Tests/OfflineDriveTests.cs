@@ -73,6 +73,7 @@ namespace DriveSupport.Tests
             Assert.Equal("10.0", drive.GetSingleParameter(1, 2).DisplayValue);
 
             CompositeParameter restart = (CompositeParameter)drive.GetSingleParameter(1, 5);
+            Assert.Equal("Auto Restart", restart.SubParams[1].ShortDescription);
             ((RangeParameter)restart.SubParams[0]).SetDisplayCurrent("9");
             ((ListParameter)restart.SubParams[1]).SetDisplayCurrent("0: Disabled");
             Assert.Equal(9, restart.InternalValue);

@@ -6,40 +6,19 @@ namespace DriveSupport.Tests
     /// <summary>
     /// Answers the script parsers from dictionaries and records what the scripts write.
     /// </summary>
-    public class ScriptEvaluator : IParamEvaluator, IParamFormatEvaluator, IMonitorEvaluator, IScopeEvaluator, IPlcEvaluator, IServiceParamFormatEvaluator
+    public class ScriptEvaluator : IParamEvaluator, IPlcEvaluator
     {
         public Dictionary<string, int> Params = new Dictionary<string, int>();
         public Dictionary<string, object> Written = new Dictionary<string, object>();
         public Dictionary<string, int> Pins = new Dictionary<string, int>();
         public int[] Vars = new int[4];
-        public int Current;
-        public bool Kw = true;
 
         public int ParamValue(int group, int param, string modifier) { return Params[group + "," + param + "," + modifier]; }
         public void SetParamValue(int group, int param, string modifier, int value) { Written[group + "," + param + "," + modifier] = value; }
         public void SetParamValue(int group, int param, string modifier, string value) { Written[group + "," + param + "," + modifier] = value; }
-        public bool IsKw() { return Kw; }
+        public bool IsKw() { return true; }
         public int DriveCode { get { return 0x1234; } }
         public int DriveSubCode { get { return 2; } }
-
-        public int GetCurrentValue(int subIndex) { return Current + subIndex; }
-        public int GetMax(int subIndex) { return 500; }
-        public int GetMin(int subIndex) { return -500; }
-        public byte GetBoundary(int subIndex) { return 7; }
-        public byte GetSymbol(int subIndex) { return 3; }
-        public string Lookup(int lookupIndex) { return "entry " + lookupIndex; }
-        public int GetAbsResult(int val) { return val < 0 ? -val : val; }
-        public string DriveDescription { get { return "test drive"; } }
-
-        public int InternalValue { get { return Current; } }
-        public int InternalMax { get { return 500; } }
-        public int InternalMin { get { return -500; } }
-        public int BoundaryAndDecimal { get { return 7; } }
-        public int Symbol { get { return 3; } }
-
-        public int DrivePower { get { return 75; } }
-        public int Count { get { return 0; } }
-        public LoggableItemDefinition this[int index] { get { return null; } }
 
         public int GetProperty(string name) { return name.Length; }
         public void SetBoolVar(int varIndex, bool value) { Written["bool" + varIndex] = value; }

@@ -2,8 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using DriveSupport;
+using DriveSupport.Downloads;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -59,6 +62,17 @@ namespace DriveSupport.Tests
         public static string AppFolder(string appName)
         {
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appName);
+        }
+
+        /// <summary>
+        /// Signs a payload as the download service does: gzip data, RSA/SHA-1 signature.
+        /// </summary>
+        public static SignedDataTransfer Sign(string text, RSACryptoServiceProvider privateKey)
+        {
+            SignedDataTransfer sdt = new SignedDataTransfer();
+            sdt.ShallowCopySignedData = CompressionUtils.Compress(Encoding.UTF8.GetBytes(text));
+            sdt.ShallowCopySignature = privateKey.SignData(sdt.ShallowCopySignedData, new SHA1CryptoServiceProvider());
+            return sdt;
         }
 
         public static Process Start(string exe, string arguments)
