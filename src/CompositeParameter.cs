@@ -93,9 +93,18 @@ namespace DriveSupport
             }
         }
 
-        private void Unpack(int value)
+        /// <summary>
+        /// One text of each sub-parameter, a line each.
+        /// </summary>
+        private string Lines(Func<Parameter, string> part)
         {
-            Unpack(value, (p, v) => p.SetInternalValueNoWriteToDrive(0, v));
+            string retVal = "";
+            foreach (Parameter p in subParams)
+            {
+                if (retVal != "") retVal += "\r\n";
+                retVal += part(p);
+            }
+            return retVal;
         }
 
         private bool Flag(bool[] flags, bool otherwise)
@@ -143,7 +152,7 @@ namespace DriveSupport
         {
             if (Pack(p => p.InternalValue) != value)
             {
-                Unpack(value);
+                Unpack(value, (p, v) => p.SetInternalValueNoWriteToDrive(0, v));
                 if (compositeDefinition.propagationDefinition != null)
                 {
                     ProcessParamAntlr(compositeDefinition.propagationDefinition);
@@ -158,44 +167,17 @@ namespace DriveSupport
 
         public override string DisplayValue
         {
-            get
-            {
-                string retVal = "";
-                foreach (Parameter p in subParams)
-                {
-                    if (retVal != "") retVal += "\r\n";
-                    retVal += p.DisplayValue;
-                }
-                return retVal;
-            }
+            get { return Lines(p => p.DisplayValue); }
         }
 
         public override string DefaultValue
         {
-            get
-            {
-                string retVal = "";
-                foreach (Parameter p in subParams)
-                {
-                    if (retVal != "") retVal += "\r\n";
-                    retVal += p.DefaultValue;
-                }
-                return retVal;
-            }
+            get { return Lines(p => p.DefaultValue); }
         }
 
         public override string UserDefaultDisplayValue
         {
-            get
-            {
-                string retVal = "";
-                foreach (Parameter p in subParams)
-                {
-                    if (retVal != "") retVal += "\r\n";
-                    retVal += p.UserDefaultDisplayValue;
-                }
-                return retVal;
-            }
+            get { return Lines(p => p.UserDefaultDisplayValue); }
         }
 
         public override string LockedMessage
