@@ -114,15 +114,6 @@ namespace DriveSupport
             }
         }
 
-        /// <summary>
-        /// The finalizer calls Close on the wrapper. This relies on SerialPortWrapper tolerating a
-        /// close after an earlier explicit Close.
-        /// </summary>
-        ~DriveComms()
-        {
-            Close();
-        }
-
         public void Close()
         {
             serialPort.Close();
