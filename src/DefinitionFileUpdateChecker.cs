@@ -174,9 +174,20 @@ namespace DriveSupport
 
                     SignedDataTransfer sDT = new SignedDataTransfer();
                     serviceDownloads.SignedDataTransfer serverResponse;
-                    // No try here, so a service fault in this call escapes this method instead of
-                    // returning an error string.
-                    serverResponse = ws.GetDefinitionFile(companyName, serverDDF);
+                    // A service fault or an empty response in this call returns an error string.
+                    try
+                    {
+                        serverResponse = ws.GetDefinitionFile(companyName, serverDDF);
+                    }
+                    catch (Exception)
+                    {
+                        serverResponse = null;
+                    }
+                    if (serverResponse == null)
+                    {
+                        errors = Notification.GetFormattedString("DownloadDDFDownloadFailed"); // Downloading DDFs Failed.
+                        return false;
+                    }
                     // Convert to our internal type.
                     sDT.ShallowCopySignedData = serverResponse.ShallowCopySignedData;
                     sDT.ShallowCopySignature = serverResponse.ShallowCopySignature;
