@@ -1445,7 +1445,7 @@ namespace DriveSupport
                         // high priority ones.
                         foreach (ParameterGroup pgroup in this.driveParams)
                         {
-                            if (pgroup.GroupNumber != 0)
+                            if (pgroup.GroupNumber != 0 || device != targetDevice.OPTISTICK)
                             {
                                 foreach (Parameter p in pgroup.Params)
                                 {
