@@ -598,6 +598,9 @@ namespace DriveSupport
 		 IsUpdateGroup0Finished = false;
          DriveComms comms = driveSupport.GetNewCommsObject(DriveCommsProtocol);
          if (comms.CommsError) {
+             IsUpdateGroup0Finished = true;
+             IsUpdateGroup0Ongoing = false;
+             CommsThreadOngoing = false;
              return;
          }
 		try {
@@ -699,6 +702,7 @@ namespace DriveSupport
 		IsUpdateCurrentGroupOngoing = true;
 		DriveComms comms = null;
 		try {
+			numThreadsReadingFromDrive++;
 			comms = driveSupport.GetNewCommsObject(DriveCommsProtocol);
 			if (comms.CommsError) {
 				return;
@@ -707,7 +711,6 @@ namespace DriveSupport
 			DriveComms.commResult commsResult;
 			ReadParameterValue paramValue = null;
 			bool sendSyncMsg = !comms.ListenForSyncMessage();
-			numThreadsReadingFromDrive++;
 
 			if (UpdateValueToDrive) {
 				SendParamFlag = true;
