@@ -487,9 +487,9 @@ namespace DriveSupport
 									array_ptr = ((g.GroupNumber - 1) * 500) +
 												((p.ParamNum - 1) * 10) + index;
 
-									// Only the main value is read, so every sub-parameter slot of
-									// a parameter holds the same source value.
-									bulkArray[array_ptr] = (ushort)p.InternalValue;
+									// Each sub-parameter slot holds that sub-parameter's own
+									// source value.
+									bulkArray[array_ptr] = (ushort)p.GetInternalValue(index);
 									bulkValid[array_ptr] = true;
 							    }
 							}
