@@ -604,10 +604,10 @@ namespace DriveSupport
             WriteValueToMessage(cmdBuffer, 5, param);
             WriteValueToMessage(cmdBuffer, 7, subParam);
             WriteValueToMessage(cmdBuffer, 9, 0);
-            // value is a short, so a negative value gives negative quotient and remainder fields.
-            // For example, -1 gives 0 and -1.
-            WriteValueToMessage(cmdBuffer, 11, value / 256);
-            WriteValueToMessage(cmdBuffer, 13, value % 256);
+            // value is a short and is cast to ushort first, so a negative value goes out in two's
+            // complement. For example, -1 gives 255 and 255.
+            WriteValueToMessage(cmdBuffer, 11, (ushort)value / 256);
+            WriteValueToMessage(cmdBuffer, 13, (ushort)value % 256);
 
             byte[] sum = Get_Checksum(cmdBuffer, 1, cmdBuffer.GetUpperBound(0));
             cmdBuffer[15] = sum[0];
@@ -988,8 +988,8 @@ namespace DriveSupport
                 driveStatus[4] = ReadValueFromMessage(reply, 13);
 
                 driveStatus[6] = (ReadValueFromMessage(reply, 19) << 8) + ReadValueFromMessage(reply, 21); ;//fx
-                driveStatus[7] = (ReadValueFromMessage(reply, 27) << 8) + ReadValueFromMessage(reply, 28);
-                driveStatus[8] = (ReadValueFromMessage(reply, 29) << 8) + ReadValueFromMessage(reply, 31);
+                driveStatus[7] = (ReadValueFromMessage(reply, 27) << 8) + ReadValueFromMessage(reply, 29);
+                driveStatus[8] = (ReadValueFromMessage(reply, 31) << 8) + ReadValueFromMessage(reply, 33);
             }
 
             return commStatus;
@@ -1169,6 +1169,7 @@ namespace DriveSupport
             commStatus = WriteToDriveAndGetReply(cmdBuffer, out reply, true, 4);
             if (commResult.ERROR_REPLY == commStatus) return commStatus;
             if (commResult.NO_REPLY == commStatus) return commStatus;
+            if (commResult.COMMS_LOSS == commStatus) return commStatus;
 
             version = ReadValueFromMessage(reply, 7) * 256 + ReadValueFromMessage(reply, 9);
 
@@ -1400,6 +1401,7 @@ namespace DriveSupport
                         int i = 0;
                         for (int j = 0; j < maxNumAttempts; j++)
                         {
+                            isCorrectMessage = true;
                             // Sole mode runs in this order: sync, wait 8 ms, clear input, send the
                             // command, wait 20 ms, clear input, sync again, then read. The reply
                             // is expected to follow the second sync, and clearing input first
