@@ -634,11 +634,12 @@ namespace DriveSupport
                             {
                                 return result;
                             }
+                            i--;
                             continue;
                         }
                         return result;
                     }
-                    if (commResult.NO_REPLY == result)
+                    if (commResult.NO_REPLY == result || commResult.COMMS_LOSS == result)
                     {
                         return result;
                     }
@@ -886,7 +887,7 @@ namespace DriveSupport
                     }
                     return commResult.NO_REPLY;
                 }
-                if (commResult.NO_REPLY == result)
+                if (commResult.NO_REPLY == result || commResult.COMMS_LOSS == result)
                 {
                     return result;
                 }
@@ -1019,7 +1020,7 @@ namespace DriveSupport
                     {
                         return result;
                     }
-                    if (commResult.NO_REPLY == result)
+                    if (commResult.NO_REPLY == result || commResult.COMMS_LOSS == result)
                     {
                         return result;
                     }
@@ -1139,10 +1140,10 @@ namespace DriveSupport
             WriteValueToMessage(msgBuffer, 5, param);
             WriteValueToMessage(msgBuffer, 7, subParam);
             WriteValueToMessage(msgBuffer, 9, 0);
-            // value is signed, and C# division truncates toward zero, so a negative value gives
-            // negative parts. For example, -1 gives 0 and -1.
-            WriteValueToMessage(msgBuffer, 11, value / 256);
-            WriteValueToMessage(msgBuffer, 13, value % 256);
+            // value is signed, so it is sent as its unsigned 16-bit pattern. For example, -1
+            // gives 255 and 255.
+            WriteValueToMessage(msgBuffer, 11, (ushort)value / 256);
+            WriteValueToMessage(msgBuffer, 13, (ushort)value % 256);
             byte[] check = Get_Checksum(msgBuffer, 1, msgBuffer.GetUpperBound(0));
             msgBuffer[15] = check[0];
             msgBuffer[16] = check[1];
@@ -1570,8 +1571,8 @@ namespace DriveSupport
 
 				driveStatus[6] = (ReadValueFromMessage(reply, 0x13) << 8) + ReadValueFromMessage(reply, 0x15);	// Motor Load
                 
-                driveStatus[7] = (ReadValueFromMessage(reply, 27) << 8) + ReadValueFromMessage(reply, 0x1c);        //Actual Frequency
-                driveStatus[8] = (ReadValueFromMessage(reply, 0x1d) << 8) + ReadValueFromMessage(reply, 0x1f);      //Power Consumption
+                driveStatus[7] = (ReadValueFromMessage(reply, 27) << 8) + ReadValueFromMessage(reply, 0x1d);        //Actual Frequency
+                driveStatus[8] = (ReadValueFromMessage(reply, 0x1f) << 8) + ReadValueFromMessage(reply, 0x21);      //Power Consumption
             }
 
             return result;
@@ -1774,7 +1775,7 @@ namespace DriveSupport
             {
                 return result;
             }
-            if (commResult.NO_REPLY == result)
+            if (commResult.NO_REPLY == result || commResult.COMMS_LOSS == result)
             {
                 return result;
             }
@@ -2272,6 +2273,7 @@ namespace DriveSupport
                         //We should have a valid COM port here since we tested it before
                         while (count++ < maxNumAttempts)
                         {
+                            flag = true;
                             // When sending our own heartbeat, the sequence is: heartbeat, 8 ms
                             // pause, flush, command, 20 ms pause, flush, and a second heartbeat.
                             // Only then is the reply read. Changing these pauses or the flush
