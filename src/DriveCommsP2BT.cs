@@ -219,10 +219,10 @@ namespace DriveSupport
                         commsOkay = true; // Assumed.
                         // Each pass writes the command once. A null reply, or an echo mismatch
                         // that is not an "FF" error, moves on to the next attempt; commsOkay is
-                        // never reset, so after one mismatch only an ERROR_REPLY can end the loop
-                        // early.
+                        // reset at the start of each attempt.
                         for (int i = 0; i < maxNumAttempts; i++)
                         {
+                            commsOkay = true; // Assumed.
                             if (sendSyncMsg == true)
                             {
                                 this.SendSyncMsg();
