@@ -570,10 +570,11 @@ namespace DriveSupport
                 if (DriveComms.commResult.ERROR_REPLY == commState)
                 {
                     char returnCode = ReadValueFromMessage(tmpResult, 5);
-                    // On code 8 the same frame is not sent again: cmdCount still moves on. Only
-                    // the counter limits how many such replies are put up with before giving up.
+                    // On code 8 the same frame is sent again: cmdCount is stepped back. The
+                    // counter limits how many such replies are put up with before giving up.
                     if (returnCode == 8)
                     {
+                        cmdCount--;
                         backCounter++;
                         if (backCounter > 10)
                         {
@@ -592,6 +593,10 @@ namespace DriveSupport
                 else if (DriveComms.commResult.SUCCESS == commState)
                 {
                     backCounter = 0;
+                }
+                else if (DriveComms.commResult.COMMS_LOSS == commState)
+                {
+                    return commState;
                 }
             }
 
@@ -640,7 +645,7 @@ namespace DriveSupport
                 {
                     return commState;
                 }
-                else if (DriveComms.commResult.NO_REPLY == commState)
+                else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
                 {
                     return commState;
                 }
@@ -878,7 +883,7 @@ namespace DriveSupport
                 {
                     return commState;
                 }
-                else if (DriveComms.commResult.NO_REPLY == commState)
+                else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
                 {
                     return commState;
                 }
@@ -983,7 +988,7 @@ namespace DriveSupport
                         return DriveComms.commResult.NO_REPLY;
                     }
                 }
-                else if (DriveComms.commResult.NO_REPLY == commState)
+                else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
                 {
                     return commState;
                 }
@@ -1061,7 +1066,7 @@ namespace DriveSupport
                     return DriveComms.commResult.NO_REPLY;
                 }
             }
-            else if (DriveComms.commResult.NO_REPLY == commState)
+            else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
             {
                 return commState;
             }
@@ -1133,7 +1138,7 @@ namespace DriveSupport
                             return DriveComms.commResult.NO_REPLY;
                         }
                     }
-                    else if (DriveComms.commResult.NO_REPLY == commState)
+                    else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
                     {
                         return commState;
                     }
@@ -1378,7 +1383,7 @@ namespace DriveSupport
             {
                 return commState;
             }
-            else if (DriveComms.commResult.NO_REPLY == commState)
+            else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
             {
                 return commState;
             }
@@ -1387,8 +1392,8 @@ namespace DriveSupport
         }
 
         /// <summary>
-        /// Command 9 writes a signed value. For negatives, / and % in C# round toward zero, so -1
-        /// gives 0 and -1 as the two bytes.
+        /// Command 9 writes a signed value as two's-complement 16 bits, so -1 gives 255 and 255
+        /// as the two bytes.
         /// </summary>
         public override DriveComms.commResult WriteListSingleParam(DriveComms.targetDevice target, int address, int group, int param, int subParam, short value, bool? sendSyncMsg)
         {
@@ -1401,8 +1406,8 @@ namespace DriveSupport
             WriteValueToMessage(writeCmd, 5, group);
             WriteValueToMessage(writeCmd, 7, param);
             WriteValueToMessage(writeCmd, 9, subParam);
-            WriteValueToMessage(writeCmd, 11, value / 256);
-            WriteValueToMessage(writeCmd, 13, value % 256);
+            WriteValueToMessage(writeCmd, 11, (ushort)value / 256);
+            WriteValueToMessage(writeCmd, 13, (ushort)value % 256);
             byte[] checkValue = Get_Checksum(writeCmd, 1, writeCmd.GetUpperBound(0));
             writeCmd[15] = checkValue[0];
             writeCmd[16] = checkValue[1];
@@ -1441,7 +1446,7 @@ namespace DriveSupport
             {
                 return commState;
             }
-            else if (DriveComms.commResult.NO_REPLY == commState)
+            else if (DriveComms.commResult.NO_REPLY == commState || DriveComms.commResult.COMMS_LOSS == commState)
             {
                 return commState;
             }
@@ -1512,9 +1517,9 @@ namespace DriveSupport
                     infoMessage.PowerSoftVer = infoMessageValues[5].Value;
                     infoMessage.PowerSoftChecksum = infoMessageValues[6].Value;
                     infoMessage.PowerUnit = infoMessageValues[7].Value >> 8;
-                    // Word 7 shifted left is not masked, so its high byte stays in the result
-                    // above bit 15.
-                    infoMessage.PowerRating = (infoMessageValues[7].Value << 8) + (infoMessageValues[8].Value >> 8);
+                    // Only the low byte of word 7 is shifted left, so its high byte stays out of
+                    // the result.
+                    infoMessage.PowerRating = ((infoMessageValues[7].Value & 0xFF) << 8) + (infoMessageValues[8].Value >> 8);
                 }
             }
 
@@ -2055,7 +2060,7 @@ namespace DriveSupport
         /// <summary>
         /// Writes the program in rows of 16 bytes. Bytes past the last full row are not sent. Error
         /// code 0x12 moves on to the next row, allowing up to 5 such replies in a row. Code 8 steps
-        /// back once to send the same row again, allowing up to 10 in a row.
+        /// back to send the same row again, allowing up to 10 in a row.
         /// </summary>
         public override DriveComms.commResult WritePlcToDrive(DriveComms.targetDevice target, int address, byte[] plcCode, bool? sendSyncMsg, IProgressFeedback progress)
         {
@@ -2129,9 +2134,9 @@ namespace DriveSupport
                     else if (returnCode == 0X0008)
                     {
 
-                        // The row is stepped back only on the first code 8; later code 8 replies
-                        // in the same run let the loop move on.
-                        if (backCounter == 0)
+                        // The row is stepped back on every code 8, so the same row is sent again
+                        // until the limit below is reached.
+                        if (backCounter <= 10)
                         {
                             row--;
                         }
