@@ -401,10 +401,10 @@ namespace DriveSupport
             msg[4] = (byte)(group + '0');
             msg[5] = (byte)(param + '0');
 
-            // value is a signed short. For negative values, / and % round toward zero, so -1 gives
-            // 0 and -1 and not 0xFF and 0xFF.
-            WriteValueToMessage(msg, 6, value / 256);
-            WriteValueToMessage(msg, 8, value % 256);
+            // value is a signed short. The cast to ushort sends negative values in two's
+            // complement, e.g. -1 becomes 0xFF, 0xFF.
+            WriteValueToMessage(msg, 6, ((ushort)value) / 256);
+            WriteValueToMessage(msg, 8, ((ushort)value) % 256);
 
             byte[] checkSum = Get_Checksum(msg, 1, msg.GetUpperBound(0));
 
