@@ -405,7 +405,7 @@ namespace DriveSupport
             bool vss = ((driveData.DriveIDAndInfo & 0xFF00) < 0x0100 && (driveData.DriveSizeAndInfo & 0xF000) >= 0x4000);
             string rawData = DecryptUpgradeFileTargetInformation(fileData);
             char[] delimiters = new[] {'_'};
-            splitFileValues = rawData.Split(delimiters);
+            splitFileValues = (rawData != null) ? rawData.Split(delimiters) : null;
 
             try
             {
@@ -739,10 +739,7 @@ namespace DriveSupport
 
 			string rawData = DecryptUpgradeFileTargetInformation(fileData);
 		    char[] delimiters = new[] { '_' };
-		    string[] splitFileValues = rawData.Split(delimiters);
-		    // Field 13 is read outside the try, so a short file throws to the caller here instead
-		    // of being reported as a parse error.
-		    string swarUpdate = splitFileValues[13];
+		    string[] splitFileValues = (rawData != null) ? rawData.Split(delimiters) : null;
 		    int fileNumCode = 0, fileSizeType = 0, fileVoltageType = 0, fileEMC = 0, peakCurrent = 0;
 
 		    bool vss = true;
@@ -753,7 +750,8 @@ namespace DriveSupport
 
 		    try
 		    {
-		        
+		        // Field 13 is read inside the try, so a short file is reported as a parse error.
+		        string swarUpdate = splitFileValues[13];
 		        int driveLanguage = ReadHexValueFromMessage(splitFileValues[15], 0, 2);
 		        int patchVersion = ReadHexValueFromMessage(splitFileValues[16], 0, 2);
 		        fileCurrentVersion = decimal.Parse(splitFileValues[10], invariantCulture.NumberFormat)*100;
