@@ -259,7 +259,7 @@ namespace DriveSupport
 			char[] trimchars = {'_'};
 			string result = DecryptUpgradeFileTargetInformation(fileData);
 
-			splitFileValues = result.Split(trimchars);
+			splitFileValues = (result != null) ? result.Split(trimchars) : null;
 			try 
 			{
 				CultureInfo ci = new CultureInfo("en-US");
@@ -491,11 +491,11 @@ namespace DriveSupport
 			}
 			else
 			{
-				if (drvBadgeNumber != file_drvCode)  // if it's not same
+				if (((drvBadgeNumber >> 8) & 15) != file_drvCode)  // if it's not same
 				{
 					// Codes that differ only in bit 0 belong to the same family and are reported
 					// as a type mismatch. Any other difference is reported as a badge mismatch.
-					if (drvBadgeNumber >>1 == file_drvCode>>1) // if control type is within same families (ie, CLM-Regen, CLM-non-regen)
+					if (((drvBadgeNumber >> 8) & 15) >> 1 == file_drvCode>>1) // if control type is within same families (ie, CLM-Regen, CLM-non-regen)
 					{
 						errors=errors+Notification.GetFormattedString("UpdateDriveTypeMatchFailed") + "\r\n";
 					}
@@ -513,8 +513,8 @@ namespace DriveSupport
 
 		/// <summary>
 		/// Motor text reply variant. It needs at least 60 characters, and the micro hardware ID at
-		/// offset 60 is read only when there are 64 or more. The split happens outside the try, but
-		/// the indexing of field 13 can still throw out of this method.
+		/// offset 60 is read only when there are 64 or more. The split happens outside the try, and
+		/// the indexing of the fields happens inside it.
 		/// </summary>
 		public override bool CheckMotorFileDataMatchDrive(string driveData, string fileData , bool allowDowngrade, bool checkVerNumber, bool autoManual, int mode,  out string errors, out decimal fileCurrentVersion)
 		{	
@@ -533,14 +533,13 @@ namespace DriveSupport
 
 			char[] trimchars = {'_'};
 			string[] splits;
-			splits=result.Split(trimchars);
-
-			string file_drvOEM = splits[13];
+			splits = (result != null) ? result.Split(trimchars) : null;
 
 			try 
 			{
 				CultureInfo ci = new CultureInfo("en-US");
 
+				string file_drvOEM = splits[13];
 				int file_drvType= ReadHexValueFromMessage(splits[15],0,2);
 				// This hex read of field 16 is overwritten below by a decimal read of the same
 				// field. The hex read still has to succeed, or the whole parse fails.
