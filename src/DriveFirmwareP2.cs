@@ -209,7 +209,7 @@ namespace DriveSupport
 
                         //Parse through each of the data values in the upgrade file
                         char[] splitter = { '_' };
-                        splitFileValues = properData.Split(splitter);
+                        splitFileValues = (properData != null) ? properData.Split(splitter) : null;
 
 
                         // A drive-type field of 0 in the file selects the C2 path. That path skips
@@ -622,10 +622,10 @@ namespace DriveSupport
 
                         //Parse through each of the data values in the upgrade file
                         char[] splitter = { '_' };
-                        string[] splitFileValues = properData.Split(splitter);
+                        string[] splitFileValues = (properData != null) ? properData.Split(splitter) : null;
 
 
-                        string parseFileBadge = splitFileValues[13];
+                        string parseFileBadge = "";
 
                         bool badgeTypeMatch = true;
                         // This defaults to C2 and is cleared only when field 7 is nonzero. A parse
@@ -640,6 +640,7 @@ namespace DriveSupport
                                 System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo("en-US");
 
                                 int parseFileDriveType = int.Parse(splitFileValues[7]);
+                                parseFileBadge = splitFileValues[13];
 
                                 if (parseFileDriveType != 0) isC2 = false;
 
