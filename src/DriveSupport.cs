@@ -838,7 +838,7 @@ namespace DriveSupport
                     }
                     else if ((driveType & 0xF000) == 0x2000)
                     {
-                        if ((driveType & 0x0F) != FIRMWARE_BADGE_C2)
+                        if ((driveType & 0x0F) == FIRMWARE_BADGE_C2)
                         {
                             errorCode = 1;
                             return null;

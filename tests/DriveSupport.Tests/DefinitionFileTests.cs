@@ -56,6 +56,10 @@ namespace DriveSupport.Tests
             Assert.Equal("Demo P2", support.GetDriveTypeBaseOnCode(0x1153, out hasSubCode, out errorCode));
             Assert.Null(support.GetDriveTypeBaseOnCode(0x1160, out hasSubCode, out errorCode));
             Assert.Equal(1, errorCode);
+            Assert.Null(support.GetDriveTypeBaseOnCode(0x2100, out hasSubCode, out errorCode));
+            Assert.Equal(1, errorCode);
+            Assert.Null(support.GetDriveTypeBaseOnCode(0x2101, out hasSubCode, out errorCode));
+            Assert.Equal(2, errorCode);
             Assert.Equal("P2", support.GetCommsTypeBaseOnCode(0x1150));
             Assert.Equal("E3", support.GetCommsTypeBaseOnCode(0x0003));
             Assert.Equal(0x0003, support.GetDriveCodeBasedOnName("Demo E3"));
@@ -135,6 +139,7 @@ namespace DriveSupport.Tests
             Assert.True(checker.DownLoadNewFirmwareFiles("DemoCompany", new Progress(), out errors, out hasNew));
             checker.CleanFirmwareFiles();
             Assert.Single(Directory.GetFiles(firmware));
+
         }
     }
 }
