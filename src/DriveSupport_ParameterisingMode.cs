@@ -72,7 +72,7 @@ namespace DriveSupport
 
 					//if the user canceled the process, return false
 					if (dialog != null && dialog.Cancel)
-						break;
+						return false;
 
 					if (dialog != null)
 					{
@@ -1095,7 +1095,7 @@ namespace DriveSupport
                         {
                             diffMatch = definition;
                         }
-                        else if (definition.fileVersion > diffMatch.fileVersion)
+                        else if (diffMatch != null && definition.fileVersion > diffMatch.fileVersion)
                         {
                             diffMatch = definition;
                         }
@@ -1242,7 +1242,7 @@ namespace DriveSupport
                             {
                                 diffMatch = definition;
                             }
-                            else if (definition.fileVersion > diffMatch.fileVersion)
+                            else if (diffMatch != null && definition.fileVersion > diffMatch.fileVersion)
                             {
                                 diffMatch = definition;
                             }
@@ -1380,7 +1380,7 @@ namespace DriveSupport
                         {
                             diffMatch = definition;
                         }
-                        else if (definition.fileVersion > diffMatch.fileVersion)
+                        else if (diffMatch != null && definition.fileVersion > diffMatch.fileVersion)
                         {
                             diffMatch = definition;
                         }
@@ -1528,7 +1528,7 @@ namespace DriveSupport
                             {
                                 diffMatch = definition;
                             }
-                            else if (definition.fileVersion > diffMatch.fileVersion)
+                            else if (diffMatch != null && definition.fileVersion > diffMatch.fileVersion)
                             {
                                 diffMatch = definition;
                             }

@@ -45,6 +45,9 @@ namespace DriveSupport.Tests
                 Drive e3 = support.ReadFromDrive(3, new Progress(), true);
                 Assert.Equal(3, ((CompositeParameter)e3.GetSingleParameter(1, 3)).SubParams[0].InternalValue);
                 support.StopRealTimeMode();
+
+                // a scan cancelled at address 2 ends there
+                Assert.False(support.StartRealTimeMode(new Progress { CancelAt = 2 }, 4));
             }
         }
 

@@ -112,7 +112,8 @@ namespace DriveSupport.Tests
         public int Current { get; set; }
         public string Message { set { } }
         public string Title { set { } }
-        public bool Cancel { get { return false; } }
+        public bool Cancel { get { return Current >= CancelAt; } }
+        public int CancelAt = int.MaxValue;
         public bool IsEnabled { get; set; }
         public bool HideProgressBar { set { } }
     }
