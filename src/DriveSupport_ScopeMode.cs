@@ -130,7 +130,7 @@ namespace DriveSupport
                         {
                             diffMatch = definition;
                         }
-                        else if (definition.fileVersion > diffMatch.fileVersion)
+                        else if (diffMatch != null && definition.fileVersion > diffMatch.fileVersion)
                         {
                             diffMatch = definition;
                         }
@@ -291,9 +291,11 @@ namespace DriveSupport
 
         private void monitorUpdate()
         {
-            // Runs until StartMonitor is set to false. User control requests take priority over
-            // reading monitor variables.
-            while (monitorIsRunning)
+            // Runs until StartMonitor is set to false or this thread is no longer the referenced
+            // monitor thread, so a thread that outlived the wait in StartMonitor ends at its next
+            // pass instead of running beside the new one. User control requests take priority
+            // over reading monitor variables.
+            while (monitorIsRunning && UpdateUserControlThread == System.Threading.Thread.CurrentThread)
             {
                 lastTime1 = lastTime0;
                 lastTime0 = Environment.TickCount;
