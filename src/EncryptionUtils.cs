@@ -169,7 +169,12 @@ namespace DriveSupport
                 do
                 {
                     buff = new byte[COMPRESSION_BLOCK_SIZE];
-                    numRead = compressionInputStream.Read(buff, 0, COMPRESSION_BLOCK_SIZE);
+                    numRead = 0;
+                    int got;
+                    while (numRead < COMPRESSION_BLOCK_SIZE && (got = compressionInputStream.Read(buff, numRead, COMPRESSION_BLOCK_SIZE - numRead)) > 0)
+                    {
+                        numRead += got;
+                    }
                     decompressedBytesList.Add(buff);
                 } while (numRead == COMPRESSION_BLOCK_SIZE);
                 // Every chunk except the last is full. For example, 3 chunks with a last read of
