@@ -151,9 +151,20 @@ namespace DriveSupport
                         fb.Current += 1;
                         SignedDataTransfer retData;
                         global::DriveSupport.Downloads.SignedDataTransfer downloadedData;
-                        // A null result here throws outside the try block, and that exception
-                        // leaves this method.
-                        retData = ds.GetFirmwareFile(companyName, fileToDownload);
+                        // A failed call or a null result ends the download with a false result.
+                        try
+                        {
+                            retData = ds.GetFirmwareFile(companyName, fileToDownload);
+                        }
+                        catch
+                        {
+                            retData = null;
+                        }
+                        if (retData == null)
+                        {
+                            fb.Message = Notification.GetFormattedString("DownloadDDFServerError");
+                            return false;
+                        }
                         downloadedData = new global::DriveSupport.Downloads.SignedDataTransfer();
                         downloadedData.ShallowCopySignedData = retData.ShallowCopySignedData;
                         downloadedData.ShallowCopySignature = retData.ShallowCopySignature;
@@ -172,6 +183,7 @@ namespace DriveSupport
                         catch
                         {
                             fb.Message = Notification.GetFormattedString("UpdateFirmwareSaveFileFail");
+                            continue;
                         }
 
                         // Now delete all the files in the folder which match the new downloaded files, indicating they are the older versions

@@ -140,6 +140,12 @@ namespace DriveSupport.Tests
             checker.CleanFirmwareFiles();
             Assert.Single(Directory.GetFiles(firmware));
 
+            // a new version that cannot be saved leaves the older one in place
+            string older = Path.Combine(firmware, "IO_DemoP2_0110_1234_.upghs");
+            File.Move(Path.Combine(firmware, "IO_DemoP2_0120_63A3_.upghs"), older);
+            Directory.CreateDirectory(Path.Combine(firmware, "IO_DemoP2_0120_63A3_.upghs"));
+            checker.DownLoadNewFirmwareFiles("DemoCompany", new Progress(), out errors, out hasNew);
+            Assert.True(File.Exists(older));
         }
     }
 }
