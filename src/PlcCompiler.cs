@@ -809,6 +809,7 @@ namespace DriveSupport
             int progCounter = blockIndexer.blockStartIndex;     // set correct offset
 
             int outputPinBits = 0;
+            bool differentTable = false;
 
             //#########################################
             // check for enabled input pin
@@ -1011,7 +1012,7 @@ namespace DriveSupport
                             str = str + STRING_END_CHAR;
 
                             // store string terminator
-                            progCounter += str.Length;
+                            progCounter += stringFieldLength(str, ref differentTable);
 
                             // pad string with zero if it is already not even padded, remember that zero char is odd padded already
                             if (progCounter % 2 != 0)                    // recheck for even and increment accordingly
@@ -1074,6 +1075,7 @@ namespace DriveSupport
             }
 
             int outputPinBits = 0;
+            bool differentTable = false;
 
             // locate output memory address and set both pointers accordingly
             int progCounter = blockIndexer.blockStartIndex + 2;     // set correct offset
@@ -1283,7 +1285,7 @@ namespace DriveSupport
                                 str = str + STRING_END_CHAR;
 
                                 // store string terminator
-                                progCounter += str.Length;
+                                progCounter += stringFieldLength(str, ref differentTable);
 
                                 // pad string with zero if it is already not even padded, remember that zero char is odd padded already
                                 if (progCounter % 2 != 0)                    // recheck for even and increment accordingly
@@ -1987,6 +1989,19 @@ namespace DriveSupport
             }
 
             return sizeInBytes;
+        }
+
+        private int stringFieldLength(String str, ref bool differentTable)
+        {
+            // str already ends with its terminator; two-byte mode writes 2 per char plus 1 terminator byte
+            for (int i = 0; i < str.Length && !differentTable; i++)
+            {
+                int language = 0;
+                if (ConvertUnicodeToASCcode(str[i], out language) > 255)
+                    differentTable = true;
+            }
+
+            return differentTable ? str.Length * 2 - 1 : str.Length;
         }
 
         private int getMemoryAddressOutputPin(string pinName, plcCompiledBlockIndexer blockIndexer)
