@@ -128,6 +128,7 @@ namespace DriveSupport
 
             // The "en" definition, or one with no language, is the fallback. A definition matching
             // the UI language takes priority. When several match, the last one in the list wins.
+            if (this.driveDef.plcDescriptions != null)
             foreach(PlcDefinition plcDef in this.driveDef.plcDescriptions)
             {
                 if (plcDef.language == "en" || plcDef.language == null)
