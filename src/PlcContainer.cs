@@ -243,7 +243,7 @@ namespace DriveSupport
 
             if (blocks.Contains(block))
             {
-                block.removeOutput(block, (plcPin)outPin);
+                block.removeOutput(iblock, (plcPin)outPin);
             }
             if (blocks.Contains(iblock))
             {
@@ -281,7 +281,7 @@ namespace DriveSupport
             PlcContainerFunctionBlock block = (PlcContainerFunctionBlock)outputBlock;
             if (blocks.Contains(block))
             {
-                block.removeOutput(block, (plcPin)outPin);
+                block.removeOutput(null, (plcPin)outPin);
             }
         }
 

@@ -190,8 +190,19 @@ namespace DriveSupport
                 }
             }
 
-            // This clears every destination on the pin, not only outputTo.
-            outputPins[index] = null;
+            // This removes only outputTo, or every destination when outputTo is null, as for a pin
+            // that is enabled again. An emptied list goes back to null.
+            if (outputPins[index] != null)
+            {
+                if (outputTo == null)
+                    outputPins[index].Clear();
+                else
+                    outputPins[index].Remove(outputTo);
+                if (outputPins[index].Count == 0)
+                {
+                    outputPins[index] = null;
+                }
+            }
             
         }
 
@@ -388,7 +399,7 @@ namespace DriveSupport
                                 }
                                 else
                                 {
-                                    errorblock.disconnectPinNames[errorindex++] = onelink.outputPinNames[index];
+                                    errorblock.disconnectPinNames[errorindex++] = this.outputPinNames[index];
                                     validSource = false;
                                 }
                             }
@@ -629,12 +640,12 @@ namespace DriveSupport
         // this function checks whether the pin exists in the block.
         public bool PinExists(String pinLabel)
         {
-            for (int i = 0; i < this.inputPinNames.Length; ++i)
+            for (int i = 0; this.inputPinNames != null && i < this.inputPinNames.Length; ++i)
             {
                 if (this.inputPinNames[i].Equals(pinLabel))
                     return true;
             }
-            for (int i = 0; i < this.outputPinNames.Length; ++i)
+            for (int i = 0; this.outputPinNames != null && i < this.outputPinNames.Length; ++i)
             {
                 if (this.outputPinNames[i].Equals(pinLabel))
                     return true;

@@ -80,6 +80,22 @@ namespace DriveSupport.Tests
             plc.MemoryUsage(out flashAvailable, out flashUsed, out ramAvailable, out ramUsed);
             Assert.True(flashUsed > 0 && flashUsed < flashAvailable);
             Assert.Equal(144, ramAvailable);
+
+            // deleting one of two wires from an output pin keeps the other; deleting the last
+            // leaves the pin open
+            plc.ClearPLC();
+            Program p = Build(plc, false);
+            PlcEntryWrapper input = ((PlcContainerFunctionBlock)p.Input).Wrapper;
+            PlcEntryWrapper constant = ((PlcContainerFunctionBlock)p.Constant).Wrapper;
+            PlcEntryWrapper output = ((PlcContainerFunctionBlock)p.Output).Wrapper;
+            plc.AddLink(p.Input, input.ValidOutputPins[0], p.Output, output.ValidInputPins[0]);
+            plc.RemoveLink(p.Input, input.ValidOutputPins[0], p.Output, output.ValidInputPins[0]);
+            plc.AddLink(p.Add, p.AddWrapper.ValidOutputPins[0], p.Output, output.ValidInputPins[0]);
+            plc.AddLink(p.Constant, constant.ValidOutputPins[0], p.Add, p.AddWrapper.ValidInputPins[1]);
+            Assert.True(plc.isValid());
+            plc.RemoveLink(p.Input, input.ValidOutputPins[0], p.Add, p.AddWrapper.ValidInputPins[0]);
+            plc.AddLink(p.Constant, constant.ValidOutputPins[0], p.Add, p.AddWrapper.ValidInputPins[0]);
+            Assert.False(plc.isValid());
         }
 
         [Fact]
