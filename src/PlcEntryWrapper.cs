@@ -111,9 +111,8 @@ namespace DriveSupport{
             }
             this.id = ID;
             // Keeps the shared counter ahead of explicitly given IDs so later auto-numbered
-            // wrappers start past them. The counter only moves when it is strictly below the ID,
-            // so when it equals the ID the next auto-numbered wrapper receives that same value.
-            if(PlcEntryWrapper.Counter < id){
+            // wrappers start past them. The counter moves whenever it is not already past the ID.
+            if(PlcEntryWrapper.Counter <= id){
                 PlcEntryWrapper.Counter = id+1;
             }
 
@@ -133,7 +132,7 @@ namespace DriveSupport{
             if (entry.Items1 != null)
                 foreach (Object obj in entry.Items1)
                     if (obj.GetType() == typeof(plcDynamicPinBlock))
-                        this.inputDynamicPins.Add((plcDynamicPinBlock)obj);
+                        this.outputDynamicPins.Add((plcDynamicPinBlock)obj);
 
 
             if(this.entry.Items2!=null)
@@ -196,13 +195,6 @@ namespace DriveSupport{
 
         }
       
-        /// <summary>
-        /// The finalizer lowers the shared counter whenever a wrapper is collected, so
-        /// auto-assigned IDs can repeat values already held by live wrappers.
-        /// </summary>
-        ~PlcEntryWrapper(){
-            PlcEntryWrapper.Counter--;
-        }
         public int numberOfDynamicInputPins{get{return this.inputDynamicPins.Count;}}
         public int numberOfDynamicOutputPins{get{return this.outputDynamicPins.Count;}}
         public plcDynamicPinBlock getDynamicInputBlock(int blockIndex){return this.inputDynamicPins[blockIndex];}
@@ -222,8 +214,8 @@ namespace DriveSupport{
             foreach (KeyValuePair<string, int> pair in pairs)
             {
                 // A dynamic block is looked up by label, first among input items and then among
-                // output items. If the label matches nothing, b still holds the last dynamic block
-                // scanned, or stays null when the entry has none, and that null fails at b.label.
+                // output items. If the label matches nothing, b holds the last output dynamic block
+                // scanned, or stays null when there is none, and that null fails at b.label.
                 b = null;
                
                 //trij po input pinach prvo
@@ -240,6 +232,7 @@ namespace DriveSupport{
                             }
                         }
                     }
+                if (b != null && !b.label.Equals(pair.Key)) b = null;
 
 
                //ako ne nadje pin onda trij u output pinovima
@@ -304,8 +297,8 @@ namespace DriveSupport{
         }
 
         /// <summary>
-        /// Removes every pin of the named group, label1 up to label&lt;maxNumPins&gt;, and adds
-        /// none back. The numberOfPins argument is not read, and dynamicPins keeps its old count.
+        /// Removes every pin of the named group, label1 up to label&lt;maxNumPins&gt;, then adds
+        /// numberOfPins pins back in their place and records the new count in dynamicPins.
         /// Both entry.Items and entry.Items1 must be non-null here, and the label must match a
         /// group, otherwise pinBlock stays null.
         /// </summary>
@@ -341,6 +334,7 @@ namespace DriveSupport{
             if (isItInput) listOfPins = this.validInputPins;
             else listOfPins = this.validOutputPins;
 
+            int insertAt = -1;
             for (int i = 0; i < listOfPins.Count; i++)
             {
                 for (int j = 0; j < pinBlock.maxNumPins; j++)
@@ -348,6 +342,7 @@ namespace DriveSupport{
                     string pinName = this.getDynamicPinStringName(pinBlock.label, j);
                     if (listOfPins[i].label.Equals(pinName))
                     { 
+                        if (insertAt < 0) insertAt = i;
                         listOfPins.RemoveRange(i,1);
                         // Steps back after RemoveRange so the element that moved into slot i is
                         // checked too.
@@ -356,6 +351,25 @@ namespace DriveSupport{
                     }
                 }
             }
+            if (insertAt < 0) insertAt = listOfPins.Count;
+            for (int k = 0; k < numberOfPins; k++)
+            {
+                plcPin newPin = new plcPin();
+                newPin.label = this.getDynamicPinStringName(pinBlock.label, k);
+                newPin.type = pinBlock.type;
+                listOfPins.Insert(insertAt + k, newPin);
+            }
+            bool counted = false;
+            for (int k = 0; k < this.dynamicPins.Count; k++)
+            {
+                if (this.dynamicPins[k].Key.Equals(pinBlock.label))
+                {
+                    this.dynamicPins[k] = new KeyValuePair<string, int>(pinBlock.label, numberOfPins);
+                    counted = true;
+                }
+            }
+            if (!counted)
+                this.dynamicPins.Add(new KeyValuePair<string, int>(pinBlock.label, numberOfPins));
 
         }
 
@@ -548,6 +562,7 @@ namespace DriveSupport{
                         }
                     }
                     // Decimale formatnut
+                    if (this.entry.Items2 != null)
                     foreach (Object obj in this.entry.Items2)
                     {
                         if (obj is plcDoubleProperty)
