@@ -72,22 +72,22 @@ namespace DriveSupport
             {
                 if ((ushort)value > RegisterMaximum * Math.Pow(10, this.Resolution))
                 {
-                    value = RegisterMaximum;
+                    value = (int)(RegisterMaximum * Math.Pow(10, this.Resolution));
                 }
                 else if ((ushort)value < RegisterMinimum*Math.Pow(10, this.Resolution))
                 {
-                    value = RegisterMinimum;
+                    value = (int)(RegisterMinimum * Math.Pow(10, this.Resolution));
                 }
             }
             else
             {
                 if (value > RegisterMaximum * Math.Pow(10, this.Resolution))
                 {
-                    value = RegisterMaximum;
+                    value = (int)(RegisterMaximum * Math.Pow(10, this.Resolution));
                 }
                 else if (value < RegisterMinimum *Math.Pow(10, this.Resolution))
                 {
-                    value = RegisterMinimum;
+                    value = (int)(RegisterMinimum * Math.Pow(10, this.Resolution));
                 }
             }
 
