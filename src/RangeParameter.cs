@@ -915,11 +915,11 @@ namespace DriveSupport {
                     }
                     if (this.IsPLCParam)
                     {
-                        retVal += GetDisplayString(this.internalVal[i], 3);
+                        retVal += GetDisplayString(GetInternalValue(i), 3);
                     }
                     else
                     {
-                        retVal += GetDisplayString(this.internalVal[i], 0);
+                        retVal += GetDisplayString(GetInternalValue(i), 0);
                     }
                 }
                 return retVal;
