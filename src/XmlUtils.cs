@@ -101,8 +101,8 @@ namespace DriveSupport
 				XmlReaderSettings settings = new XmlReaderSettings();
 				settings.ValidationType      = ValidationType.Schema;
 				settings.Schemas             = schemaSet;
-				// With a handler attached, validation errors go to the handler instead of raising
-				// an exception. Deserialization continues past them.
+				// With a handler attached, validation errors go to the handler, which raises
+				// an exception for them. Deserialization stops at the first error.
 				settings.ValidationEventHandler += loadXml_ValidationEventHandler;
 
 				if (dataStream is StringReader) {
@@ -155,7 +155,7 @@ namespace DriveSupport
 				reader = XmlReader.Create(ms, settings);
 
 				XmlSerializer serializer = new XmlSerializer(xmlType);
-				byte[] objeto_cargado = (byte[])serializer.Deserialize(reader);
+				object objeto_cargado = serializer.Deserialize(reader);
 
 
 				return objeto_cargado;
@@ -259,6 +259,8 @@ namespace DriveSupport
 			{
 				message += string.Format("Severity {0} Line {1} Position {2} Message: {3}", e.Severity, e.Exception.LineNumber, e.Exception.LinePosition, e.Exception.Message);
 			}
+			if (e.Severity == XmlSeverityType.Error)
+				throw new XmlSchemaException(message, e.Exception);
 		}
 
 
