@@ -202,57 +202,57 @@ namespace DriveSupport
 		// Event:	DriveNameChanged - fires when the drive or network name has changed, either
 		//			as a user request or through scanning. The code is listening on this event in order
 		//			for the xml meta data to be updated if the drive's name has changed.
-        private DriveNameChangeHandler m;
-        public event DriveNameChangeHandler DriveNameChanged { add { m += value; } remove { m -= value; } }
+        private DriveNameChangeHandler driveNameChanged;
+        public event DriveNameChangeHandler DriveNameChanged { add { driveNameChanged += value; } remove { driveNameChanged -= value; } }
 
 
 		// Event:	AddressChanged - fires when the drive's address has changed, either
 		//			as a user request or through a change in e.g. the DIP switches.
 		// Notifier: Drive.Address
-        private AddressChangeHandler n;
-        public event AddressChangeHandler AddressChanged { add { n += value; } remove { n -= value; } }
+        private AddressChangeHandler addressChanged;
+        public event AddressChangeHandler AddressChanged { add { addressChanged += value; } remove { addressChanged -= value; } }
 
 
 		// Event:	Ex24VModeChanged - fires when the drive goes into EX24V mode or changes back
 		//			from EX24V mode. Usign External Polarity devices when the drive is NOT in EX24V mode
 		//			will cause a wiring incompatibility => use this event to get a warning -
 		//			must be displayed in another way?
-        private Ex24VModeChangeHandler q;
-        public event Ex24VModeChangeHandler Ex24VModeChanged { add { q += value; } remove { q -= value; } }
+        private Ex24VModeChangeHandler ex24VModeChanged;
+        public event Ex24VModeChangeHandler Ex24VModeChanged { add { ex24VModeChanged += value; } remove { ex24VModeChanged -= value; } }
 
 
 		// Event:	DriveCommsLossChanged - fires when connection with the drive is lost/back
-        private DriveCommsLossHandler r;
-        public event DriveCommsLossHandler DriveCommsLossChanged { add { r += value; } remove { r -= value; } }
+        private DriveCommsLossHandler driveCommsLossChanged;
+        public event DriveCommsLossHandler DriveCommsLossChanged { add { driveCommsLossChanged += value; } remove { driveCommsLossChanged -= value; } }
 
 		//speed unit changes
         public event SpeedUnitChangeHandler SpeedUnitChanged;
 
 		//error message changes
-        private ErrorMsgChangeHandler u;
-        public event ErrorMsgChangeHandler ErrorMsgChanged { add { u += value; } remove { u -= value; } }
+        private ErrorMsgChangeHandler errorMsgChanged;
+        public event ErrorMsgChangeHandler ErrorMsgChanged { add { errorMsgChanged += value; } remove { errorMsgChanged -= value; } }
 
 		//trigger data is available;
-        private TriggerDataReadyChangedHandler v;
-        public event TriggerDataReadyChangedHandler TriggerDataValidChanged { add { v += value; } remove { v -= value; } }
+        private TriggerDataReadyChangedHandler triggerDataValidChanged;
+        public event TriggerDataReadyChangedHandler TriggerDataValidChanged { add { triggerDataValidChanged += value; } remove { triggerDataValidChanged -= value; } }
 
 		// Event:	ConnectionStateChanged - fires when connection with drive changed
 		//			in the driveSelection, then used to update the connection state in driveModel
-        private ConnectionStateChangedEventHandler w;
-        public event ConnectionStateChangedEventHandler ConnectionStateChanged { add { w += value; } remove { w -= value; } }
+        private ConnectionStateChangedEventHandler connectionStateChanged;
+        public event ConnectionStateChangedEventHandler ConnectionStateChanged { add { connectionStateChanged += value; } remove { connectionStateChanged -= value; } }
 
 		// Event:	OnlineStateChanged - fires when go online/offline in the driveSelection
 		//			then used to update the UI
-        private OnlineStateChangedEventHandler z;
-        public event OnlineStateChangedEventHandler OnlineStateChanged { add { z += value; } remove { z -= value; } }
+        private OnlineStateChangedEventHandler onlineStateChanged;
+        public event OnlineStateChangedEventHandler OnlineStateChanged { add { onlineStateChanged += value; } remove { onlineStateChanged -= value; } }
 
 		//Event: ParameterSetUpdated - fires when any parameter value is updated
-        private ParameterSetUpdatedHandler aa;
-        public event ParameterSetUpdatedHandler ParameterSetDataChanged { add { aa += value; } remove { aa -= value; } }
+        private ParameterSetUpdatedHandler parameterSetDataChanged;
+        public event ParameterSetUpdatedHandler ParameterSetDataChanged { add { parameterSetDataChanged += value; } remove { parameterSetDataChanged -= value; } }
 
 		//Event: VisibilityParamChanged - fires when data read complete and the data plays an important role for updating other groups
-        private VisibilityParamChangeHandler ab;
-        public event VisibilityParamChangeHandler GroupVisibilityChanged { add { ab += value; } remove { ab -= value; } }
+        private VisibilityParamChangeHandler groupVisibilityChanged;
+        public event VisibilityParamChangeHandler GroupVisibilityChanged { add { groupVisibilityChanged += value; } remove { groupVisibilityChanged -= value; } }
 
         public event ReadUserParameterStateChangedEventHandler UserParamStateChanged;
 
@@ -809,9 +809,9 @@ namespace DriveSupport
 					{
 						address = value;
 						addressParam.SetInternalValue(0, value);
-						if (null != n)
+						if (null != addressChanged)
                         {
-							n(this);
+							addressChanged(this);
                         }
 					}
 				}
@@ -946,9 +946,9 @@ namespace DriveSupport
 		#region Monitor
         public event MonitorUpdatedHandler MonitorParamUpdated;
 
-        private MonitorUpdatedHandler ae;
-        private MonitorEnableHandler af;
-        private PlcStateChangeHandler ad;
+        private MonitorUpdatedHandler monitorDataChanged;
+        private MonitorEnableHandler monitorEnableChanged;
+        private PlcStateChangeHandler plcStateChanged;
 
 		private monitorDefinition monitorSet;
 		private MonitorVariable[] monitorVariables;	

@@ -208,7 +208,7 @@ namespace DriveSupport
 		private void MonitorVariableDataChanged(object sender, EventArgs e)
 		{
 			// Raises the DataChanged event.
-			if (ae != null) { ae(sender, e); }
+			if (monitorDataChanged != null) { monitorDataChanged(sender, e); }
 
 		}
 		/* 2.2 End */
@@ -217,7 +217,7 @@ namespace DriveSupport
 		private void MonitorDriveControlDataChanged(object sender, EventArgs e)
 		{
 			// Raises the DataChanged event.
-			if (ae != null) { ae(sender, e); }
+			if (monitorDataChanged != null) { monitorDataChanged(sender, e); }
 		}
 		/* 2.2 End */
 

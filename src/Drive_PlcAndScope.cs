@@ -307,8 +307,8 @@ namespace DriveSupport
             object sender,
             EventArgs e)
         {
-            if (n != null)
-                n(this);
+            if (addressChanged != null)
+                addressChanged(this);
         }
 
 
@@ -327,10 +327,10 @@ namespace DriveSupport
                 PlcStateChangeHandler newValue;
                 do
                 {
-                    oldValue = this.ad;
+                    oldValue = this.plcStateChanged;
                     newValue = (PlcStateChangeHandler)Delegate.Combine(oldValue, value);
                 }
-                while ((object)System.Threading.Interlocked.CompareExchange(ref this.ad, newValue, oldValue) != (object)oldValue);
+                while ((object)System.Threading.Interlocked.CompareExchange(ref this.plcStateChanged, newValue, oldValue) != (object)oldValue);
             }
             remove
             {
@@ -338,10 +338,10 @@ namespace DriveSupport
                 PlcStateChangeHandler newValue;
                 do
                 {
-                    oldValue = this.ad;
+                    oldValue = this.plcStateChanged;
                     newValue = (PlcStateChangeHandler)Delegate.Remove(oldValue, value);
                 }
-                while ((object)System.Threading.Interlocked.CompareExchange(ref this.ad, newValue, oldValue) != (object)oldValue);
+                while ((object)System.Threading.Interlocked.CompareExchange(ref this.plcStateChanged, newValue, oldValue) != (object)oldValue);
             }
         }
 
@@ -426,9 +426,9 @@ namespace DriveSupport
             set
             {
                 driveHasPlc = value;
-                if (ad != null)
+                if (plcStateChanged != null)
                 {
-                    ad(this);
+                    plcStateChanged(this);
                 }
             }
         }
@@ -448,9 +448,9 @@ namespace DriveSupport
             set
             {
                 driveHasLockedPlc = value;
-                if (ad != null)
+                if (plcStateChanged != null)
                 {
-                    ad(this);
+                    plcStateChanged(this);
                 }
             }
         }
@@ -1068,9 +1068,9 @@ namespace DriveSupport
                 if (driveHasTriggerData != value)
                 {
                     driveHasTriggerData = value;
-                    if (v != null)
+                    if (triggerDataValidChanged != null)
                     {
-                        v(driveHasTriggerData, true);
+                        triggerDataValidChanged(driveHasTriggerData, true);
                     }
                 }
             }
@@ -1087,9 +1087,9 @@ namespace DriveSupport
                 if (driveHasTriggerSetting != value)
                 {
                     driveHasTriggerSetting = value;
-                    if (v != null)
+                    if (triggerDataValidChanged != null)
                     {
-                        v(driveHasTriggerData, driveHasTriggerSetting);
+                        triggerDataValidChanged(driveHasTriggerData, driveHasTriggerSetting);
                     }
                 }
             }

@@ -85,7 +85,7 @@ namespace DriveSupport
                     this.isOnline = value;
                     // The event fires only on a real change, and after the field is updated.
                     // Handlers therefore see the new value.
-                    if (z != null) z(this, this.isOnline); //and notify that it changed
+                    if (onlineStateChanged != null) onlineStateChanged(this, this.isOnline); //and notify that it changed
                 }
             }
         }
@@ -134,7 +134,7 @@ namespace DriveSupport
                 {
                     this.isRealtimeCommsOngoing = value;
                     // The notification fires only when the value changes.
-                    if (r != null) this.r(this.isRealtimeCommsOngoing);
+                    if (driveCommsLossChanged != null) this.driveCommsLossChanged(this.isRealtimeCommsOngoing);
                 }
             }
         }
@@ -217,7 +217,7 @@ namespace DriveSupport
                 if (this.isDriveInExt24V != value)
                 {
                     this.isDriveInExt24V = value;
-                    if (q != null) this.q(this); //notify that the ext 24 volt nature of the drive changed
+                    if (ex24VModeChanged != null) this.ex24VModeChanged(this); //notify that the ext 24 volt nature of the drive changed
                 }
             }
         }
@@ -242,7 +242,7 @@ namespace DriveSupport
                 if (value != this.isConnected)
                 {
                     this.isConnected = value;
-                    if (w != null)this.w(this, this.isConnected); //and notify that it changed
+                    if (connectionStateChanged != null)this.connectionStateChanged(this, this.isConnected); //and notify that it changed
                 } 
             }
         }
@@ -308,8 +308,8 @@ namespace DriveSupport
             set
             {
                 this.driveName = value;
-                if (m != null)
-                    m(this, value);  // notify of name change
+                if (driveNameChanged != null)
+                    driveNameChanged(this, value);  // notify of name change
             }
         }
 
@@ -716,8 +716,8 @@ namespace DriveSupport
         /// <param name="e"></param>
         private void Pg_groupDataChanged(object sender, EventArgs e)
         {
-            if (aa != null)
-                aa(this, null);
+            if (parameterSetDataChanged != null)
+                parameterSetDataChanged(this, null);
         }
 
         /// <summary>
@@ -801,8 +801,8 @@ namespace DriveSupport
             }
 
             //propagate the event
-            if (ab != null) 
-                ab(this, null);
+            if (groupVisibilityChanged != null) 
+                groupVisibilityChanged(this, null);
         }
 
         #endregion

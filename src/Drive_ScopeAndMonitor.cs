@@ -415,13 +415,13 @@ namespace DriveSupport {
         #region Drive Monitoring interface
 
         public event MonitorUpdatedHandler MonitorDataChanged {
-            add { ae += value; }
-            remove { ae -= value; }
+            add { monitorDataChanged += value; }
+            remove { monitorDataChanged -= value; }
         }
 
         public event MonitorEnableHandler MonitorEnableChanged {
-            add { af += value; }
-            remove { af -= value; }
+            add { monitorEnableChanged += value; }
+            remove { monitorEnableChanged -= value; }
         }
         
         public bool IsMonitorEnable {
@@ -435,8 +435,8 @@ namespace DriveSupport {
                         // Give a invalid control mode number, in order that the control mode will be update when access first time.
                         this.MonitorDriveControl.DriveControlMode = -1;
                     }
-                    if (af != null)
-                        af(isMonitorEnable);
+                    if (monitorEnableChanged != null)
+                        monitorEnableChanged(isMonitorEnable);
                 }
                 if (isMonitorEnable == true && this.MonitorDriveControl != null) {
                     // Give a invalid control mode number, in order that the control mode will be update when access first time.
@@ -563,8 +563,8 @@ namespace DriveSupport {
             get { return errorMessage; }
             set {
                 this.errorMessage = value;
-                if (u != null)
-                    u(errorMessage);
+                if (errorMsgChanged != null)
+                    errorMsgChanged(errorMessage);
             }
         }
 
