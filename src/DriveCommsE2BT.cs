@@ -158,20 +158,20 @@ namespace DriveSupport
 								serialPort.DiscardInBuffer();
 								serialPort.Write(CurCmd, 0, CurCmd.Length);
 								Thread.Sleep(20);
-								String debugreply = null;
+								String replyString = null;
 								serialPort.DiscardInBuffer();
 								SendSyncMsg();						// Only E2S and E2mini need the sync message sent.
-								debugreply = ReadMessage(curReplyStartFlag);
-								if (debugreply == null)
+								replyString = ReadMessage(curReplyStartFlag);
+								if (replyString == null)
 								{
 									reply = null;
 								}
 								else
 								{
-									reply = new Byte[debugreply.Length];
-									for (int _indexx = 0; _indexx < debugreply.Length; _indexx++)
+									reply = new Byte[replyString.Length];
+									for (int index = 0; index < replyString.Length; index++)
 									{
-										reply[_indexx] = ((Byte)(debugreply[_indexx]));
+										reply[index] = ((Byte)(replyString[index]));
 									}
 									_equalStrings = true;
 									i = 0;
@@ -180,7 +180,7 @@ namespace DriveSupport
 									// NO_REPLY.
 									for (; i < compareRange; i++)
 									{
-										if (debugreply[i + 1] != CurCmd[i + 1])
+										if (replyString[i + 1] != CurCmd[i + 1])
 										{
 											_equalStrings = false;
 										}
@@ -193,7 +193,7 @@ namespace DriveSupport
 									{
 										// An error reply echoes the first two command bytes after
 										// the flag and then carries "FF".
-										if (debugreply[1] == CurCmd[1] && debugreply[2] == CurCmd[2] && debugreply[3] == 'F' && debugreply[4] == 'F')
+										if (replyString[1] == CurCmd[1] && replyString[2] == CurCmd[2] && replyString[3] == 'F' && replyString[4] == 'F')
 										{
 											return commResult.ERROR_REPLY;
 										}
@@ -209,24 +209,24 @@ namespace DriveSupport
 								bool _waitForSync = ListenForSyncMessage();
 								if (_waitForSync)
 								{
-									string _debugreply = ReadMessage(curReplyStartFlag);
-									if (_debugreply == null)
+									string replyString = ReadMessage(curReplyStartFlag);
+									if (replyString == null)
 									{
 										reply = null;
 									}
 									else
 									{
-										reply = new Byte[_debugreply.Length];
-										for (int _indexx = 0; _indexx < _debugreply.Length; _indexx++)
+										reply = new Byte[replyString.Length];
+										for (int index = 0; index < replyString.Length; index++)
 										{
-											reply[_indexx] = ((Byte)(_debugreply[_indexx]));
+											reply[index] = ((Byte)(replyString[index]));
 										}
 
 										_equalStrings = true;
 										i = 0;
 										for (; i < compareRange; i++)
 										{
-											if (_debugreply[i + 1] != CurCmd[i + 1])
+											if (replyString[i + 1] != CurCmd[i + 1])
 											{
 												_equalStrings = false;
 											}
@@ -237,7 +237,7 @@ namespace DriveSupport
 										}
 										else
 										{
-											if (_debugreply[1] == CurCmd[1] && _debugreply[2] == CurCmd[2] && _debugreply[3] == 'F' && _debugreply[4] == 'F')
+											if (replyString[1] == CurCmd[1] && replyString[2] == CurCmd[2] && replyString[3] == 'F' && replyString[4] == 'F')
 											{
 												return commResult.ERROR_REPLY;
 											}

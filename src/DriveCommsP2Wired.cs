@@ -77,10 +77,10 @@ namespace DriveSupport
                     while (Environment.TickCount < endtimeM
                           && Environment.TickCount >= starttimeM)
                     {
-                        byte[] myBance = new byte[1];
-                        if (serialPort.BytesToRead > 0 && serialPort.Read(myBance, 0, 1) >= 1)
+                        byte[] readByte = new byte[1];
+                        if (serialPort.BytesToRead > 0 && serialPort.Read(readByte, 0, 1) >= 1)
                         {
-                            if (replyStartFlag == myBance[0])
+                            if (replyStartFlag == readByte[0])
                             {
                                 readStart = true;
                                 readString = "";
@@ -88,16 +88,16 @@ namespace DriveSupport
                             }
                             if (readStart)
                             {
-                                readString += (char)myBance[0];
+                                readString += (char)readByte[0];
                                 // The end mark is kept in the returned string but left out of the
                                 // checksum data.
-                                if (CMD_ENDFLAG == myBance[0])
+                                if (CMD_ENDFLAG == readByte[0])
                                 {
                                     readEnd = true;
                                 }
                                 else
                                 {
-                                    checkData.Add(myBance[0]);
+                                    checkData.Add(readByte[0]);
                                 }
                                 if (readEnd)
                                 {
@@ -1922,10 +1922,10 @@ namespace DriveSupport
                     {
                         try
                         {
-                            byte[] myBance = new byte[1];
-                            if (serialPort.BytesToRead > 0 && serialPort.Read(myBance, 0, 1) >= 1)
+                            byte[] readByte = new byte[1];
+                            if (serialPort.BytesToRead > 0 && serialPort.Read(readByte, 0, 1) >= 1)
                             {
-                                if (P2_SYNMESS_HEAD == myBance[0])
+                                if (P2_SYNMESS_HEAD == readByte[0])
                                 {
                                     readStart = true;
                                     syncStartTimeM = Environment.TickCount;
@@ -1933,7 +1933,7 @@ namespace DriveSupport
                                 }
                                 if (readStart)
                                 {
-                                    readFromPortString += (char)myBance[0];
+                                    readFromPortString += (char)readByte[0];
                                     // A frame that takes more than 20 ms from its '#' is dropped,
                                     // so pieces of different messages are never joined.
                                     if (Environment.TickCount - syncStartTimeM > 20)
@@ -1942,7 +1942,7 @@ namespace DriveSupport
                                         readStart = false;
                                         readEnd = false;
                                     }
-                                    if (P2_SYNMESS_END == myBance[0])
+                                    if (P2_SYNMESS_END == readByte[0])
                                     {
                                         readEnd = true;
                                     }
@@ -2087,7 +2087,7 @@ namespace DriveSupport
             }
             WriteValueToMessage(writeCmd, 1, address);
             int backCounter = 0;
-            int gregrCounter = 0;
+            int skipRowCounter = 0;
             int sendReplyCount = 5;
             for (int row = 0; row < plcCode.Length / 16; row++)
             {
@@ -2125,8 +2125,8 @@ namespace DriveSupport
                     char returnCode = ReadValueFromMessage(dataFromDrive, 5);
                     if (returnCode == 0X0012)
                     {
-                        gregrCounter++;
-                        if (gregrCounter > sendReplyCount)
+                        skipRowCounter++;
+                        if (skipRowCounter > sendReplyCount)
                         {
                             return commState;
                         }
@@ -2159,7 +2159,7 @@ namespace DriveSupport
                 else if (DriveComms.commResult.SUCCESS == commState)
                 {
                     backCounter = 0;
-                    gregrCounter = 0;
+                    skipRowCounter = 0;
                 }
                 // The progress counter lands on the row count when all rows have gone out.
                 progress.Current = row + 1;

@@ -1984,8 +1984,8 @@ namespace DriveSupport
 
             // Any stale bytes waiting on the port are read off before the first line. Up to 1024
             // are taken, the size of this buffer.
-            char[] blah = new char[1024];
-            ComPort.Read(blah, 0, ComPort.BytesToRead);
+            char[] staleBytes = new char[1024];
+            ComPort.Read(staleBytes, 0, ComPort.BytesToRead);
 
             // The last line is never sent, so the progress maximum is Length - 1.
             feedback.Maximum = data.Length - 1;

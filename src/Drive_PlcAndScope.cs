@@ -498,10 +498,10 @@ namespace DriveSupport
                     return false;
                 
 
-                int typeKK;
+                int errorCode;
                 bool validDriveID;
                 //get drive type instead of the id                 
-                driveType = this.DriveSupport.GetDriveTypeBaseOnCode(driveIDInfo, out validDriveID, out typeKK);
+                driveType = this.DriveSupport.GetDriveTypeBaseOnCode(driveIDInfo, out validDriveID, out errorCode);
 
                 InfoMessage driveInfoMessage;
                 commResult = drive.ReadInfoMessage(DriveComms.targetDevice.DRIVE, targetAddress, out driveInfoMessage);
