@@ -782,8 +782,9 @@ namespace DriveSupport
                     break;
                 }
             }
-            // An unknown label leaves all values unchanged and pushes nothing downstream.
-            if (outputPinNames.Length == outputPinindex)
+            // An unknown label leaves all values unchanged and pushes nothing downstream, and a pin
+            // with no connector has nothing downstream.
+            if (outputPinNames.Length == outputPinindex || this.outputPins[outputPinindex] == null)
             {
                 return;
             }

@@ -152,6 +152,8 @@ namespace DriveSupport.Tests
             plc.PauseSimulation();
             Assert.Equal(42, plc.RegisterArray[2].getValue());
 
+            // a block placed while paused, its output not wired yet, is cleared too
+            plc.AddBlock(Wrap(plc, plc.currentPlcDef.group[1].entry[0], null));
             plc.StopSimulation();
             Assert.Equal(0, plc.RegisterArray[1].getValue());
             Assert.Equal(0, plc.RegisterArray[2].getValue());
