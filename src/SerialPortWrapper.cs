@@ -31,12 +31,9 @@ namespace DriveSupport
             catch (UnauthorizedAccessException)
             {
                 // A port held by another process surfaces as a plain Exception with this message;
-                // any other open failure is swallowed and leaves the port closed.
+                // any other open failure reaches the caller as thrown.
                 throw new Exception("COMMs is used by other application");
 
-            }
-            catch
-            {
             }
         }
 

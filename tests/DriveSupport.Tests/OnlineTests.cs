@@ -48,6 +48,12 @@ namespace DriveSupport.Tests
 
                 // a scan cancelled at address 2 ends there
                 Assert.False(support.StartRealTimeMode(new Progress { CancelAt = 2 }, 4));
+
+                // a port that cannot open is reported as such, and no scan runs
+                List<string> shown = Messages.Capture();
+                support.SetCommPort("/dev/ttyNoSuchPort");
+                Assert.False(support.StartRealTimeMode(new Progress(), 4));
+                Assert.Equal(new[] { "CannotOpenSerialPort /dev/ttyNoSuchPort" }, shown);
             }
         }
 
