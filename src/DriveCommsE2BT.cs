@@ -159,7 +159,6 @@ namespace DriveSupport
 								serialPort.Write(CurCmd, 0, CurCmd.Length);
 								Thread.Sleep(20);
 								String replyString = null;
-								serialPort.DiscardInBuffer();
 								SendSyncMsg();						// Only E2S and E2mini need the sync message sent.
 								replyString = ReadMessage(curReplyStartFlag);
 								if (replyString == null)

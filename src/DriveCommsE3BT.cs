@@ -215,9 +215,8 @@ namespace DriveSupport
                             string drvreply = null;
                             //Send our sync mesage and wait for the drive to reply
                             {
-                                // Input is cleared again so only data that arrives after the sync
-                                // message is read as the reply.
-                                serialPort.DiscardInBuffer();
+                                // No sync goes out over BLE, so the reply already received is
+                                // kept and read.
                                 SendSyncMsg();
                                 drvreply = ReadMessage(replyStartFlag);
                             }

@@ -231,14 +231,12 @@ namespace DriveSupport
 
                                 // For legacy BT dongles - write to drive and get reply straight way!!!
                                 serialPort.Write(CurCmd, 0, CurCmd.Length);
-                                // Gives the drive time to answer before the input buffer is
-                                // cleared and the reply is read.
+                                // Gives the drive time to answer before the reply is read.
                                 Thread.Sleep(20);
 
                                 string messageString = null;
 
                                 // Read the reply first
-                                serialPort.DiscardInBuffer();
                                 SendSyncMsg();
 
                                 messageString = ReadMessage(ReceivedStartFlag);

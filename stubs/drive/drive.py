@@ -482,7 +482,7 @@ class Line:
         if not self.bluetooth and now - self.last_host_sync < 0.05:
             self.pending.append((float("inf"), out, True))
         else:
-            self.pending.append((now + (0.03 if self.bluetooth else 0.003), out, False))
+            self.pending.append((now + (0.005 if self.bluetooth else 0.003), out, False))
 
     def updating(self):
         """The drive whose bootloader has the line, if one is in update mode."""

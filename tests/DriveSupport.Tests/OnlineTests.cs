@@ -60,12 +60,17 @@ namespace DriveSupport.Tests
         [Fact]
         public void BluetoothFramingFindsAndReadsTheDrives()
         {
-            using (DriveStandIn line = new DriveStandIn("--bluetooth", "--drive", "2:p2", "--drive", "3:e3"))
+            using (DriveStandIn line = new DriveStandIn("--bluetooth", "--stick", "--drive", "2:p2", "--drive", "3:e3"))
             {
                 DriveSupport support = Online(service, line, CommsType.BLUETOOTH, 3);
                 Assert.Equal(new[] { 2, 3 }, support.GetDriveInstanceList().Select(d => d.Address).OrderBy(a => a).ToArray());
                 line.Set(2, 1, 3, 1234);
-                Assert.Equal("12.34 s", support.ReadFromDrive(2, new Progress(), true).GetSingleParameter(1, 3).DisplayValue);
+                Drive p2 = support.ReadFromDrive(2, new Progress(), true);
+                Assert.Equal("12.34 s", p2.GetSingleParameter(1, 3).DisplayValue);
+                // the stick's reads send their own sync, which Bluetooth leaves out; a prompt reply is still read
+                Assert.Equal(150, support.ReadOptiStickInfo(new Progress()));
+                Assert.True(p2.WriteParameterSetToOptiStick(new Progress(), p2, false));
+                Assert.True(support.ReadFromOptiStick(new Progress()));
                 support.StopRealTimeMode();
             }
         }
